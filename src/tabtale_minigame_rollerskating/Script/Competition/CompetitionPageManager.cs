@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class CompetitionPageManager : GamePageManager
+{
+    public static CompetitionPageManager Instance;
+
+    public CompetitionViewController viewController;
+    public CompetitionUIcontroller uiController;
+
+    private void Awake()
+    {
+        Instance = this;
+    }
+
+    protected override void Init()
+    {
+    }
+
+    protected override void OnLoadingRemoved()
+    {
+        string malawModuleMarker = "tabtale_minigame_rollerskating";
+        ModuleManager.Instance.EnterModule(malawModuleMarker,false);
+        ShowSceneLock("Level5", () =>
+            {
+                AudioManager.Instance.PlaySoundEffect("competition/0");
+                ShowPromptPopup();
+            }
+        );
+    }
+
+    private void ShowPromptPopup()
+    {
+        var popup = BasePopUp.Show<BasePopUp>("StartCompetiotionPopUp");
+        popup.onCloseEvent.AddListener(() =>
+        {
+            uiController.StartCoroutine(uiController.ShowUI());
+        });
+    }
+}
