@@ -1,4 +1,4 @@
-using jallenor;
+using Alrolia;
 using UnityEngine;
 
 public class MapPageManager : GamePageManager

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
+using Alrolia;
 
 public class StoryPageManager : GamePageManager
 {

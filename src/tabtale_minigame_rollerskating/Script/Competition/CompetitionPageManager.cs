@@ -1,4 +1,5 @@
 using UnityEngine;
+using Alrolia;
 
 public class CompetitionPageManager : GamePageManager
 {

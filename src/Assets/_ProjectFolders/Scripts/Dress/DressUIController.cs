@@ -4,8 +4,6 @@ using System;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using Framework;
-using UnityEngine.UI.Extensions;
 using Object = UnityEngine.Object;
 
 

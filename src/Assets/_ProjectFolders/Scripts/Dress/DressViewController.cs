@@ -1,6 +1,5 @@
 using System;
 using DG.Tweening;
-using Framework;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

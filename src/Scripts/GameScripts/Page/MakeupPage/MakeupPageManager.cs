@@ -1,5 +1,5 @@
 using DG.Tweening;
-using testAssets;
+using Alrolia;
 using UnityEngine;
 
 /// <summary>

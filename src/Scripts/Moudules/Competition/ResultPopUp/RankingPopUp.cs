@@ -1,4 +1,3 @@
-using jallenor;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

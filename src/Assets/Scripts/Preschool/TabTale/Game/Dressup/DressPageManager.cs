@@ -1,5 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
+using Alrolia;
 
 public class DressPageManager : GamePageManager
 {

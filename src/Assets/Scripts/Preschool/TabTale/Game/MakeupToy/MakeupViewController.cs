@@ -316,6 +316,7 @@ public class MakeupViewController : BaseView
     public void SaveImageToLocal()
     {
         saveImageContainer = makeup;
+        SaveImage();
     }
 
     void SaveImage()

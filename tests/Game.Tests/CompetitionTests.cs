@@ -1,0 +1,126 @@
+// Level5, the roller-skating competition: a run behind the level lock, the ranking rule and the grid rule (issue 10).
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+public class CompetitionTests
+{
+    static Transform Grid
+    {
+        get { return Kit.Find("Canvas/m_animationButtonsContainer").transform; }
+    }
+
+    static bool Heard(string sound)
+    {
+        return Engine.Lines.Any(l => l.EndsWith(" sound " + sound));
+    }
+
+    // Fresh player: the lock offers the video; this test's own rewarded answer unlocks it; the start pop-up is closed.
+    static void Begin()
+    {
+        HostApp.Setup(Path.Combine(Path.GetTempPath(), "comp-" + Guid.NewGuid().ToString("N")));
+        ModelController.recordId["hairstyle"] = 2;
+        ModelController.recordId["haircolor"] = 3;
+        Engine.Start("Level5");
+        Engine.Run(5);
+        GameObject video = UnityEngine.Object.FindObjectOfType<IapPopUp>().transform.Find("container/btnVideo").gameObject;
+        SkatingTests.Tap(video);
+        Engine.Run(2);
+        Assert.False(Heard("competition/0"));
+        PluginManager.Instance.answerRewarded = true;
+        SkatingTests.Tap(video);
+        Engine.Run(3);
+        Assert.True(Heard("competition/0"));
+        SkatingTests.Tap(UnityEngine.Object.FindObjectOfType<BasePopUp>().transform.Find("container/closeBtn").gameObject);
+        Engine.Run(3);
+    }
+
+    // Runs out the round; with play, taps each cell in its light and holds each animation cell until it ends.
+    static RankingPopUp Play(bool play)
+    {
+        GameObject held = null;
+        for (float t = 0; t < 95; t += Time.deltaTime)
+        {
+            Assert.True(Grid.childCount <= 3);
+            Cell cell = play && held == null ? Grid.GetComponentsInChildren<Cell>().FirstOrDefault(c => c is AnimationCell || c.lightState.gameObject.activeSelf) : null;
+            if (cell is AnimationCell)
+            {
+                held = cell.gameObject;
+                Engine.PointerDown(held, Kit.ScreenPoint(held));
+            }
+            else if (cell != null)
+            {
+                SkatingTests.Tap(cell.gameObject);
+            }
+            else if (held != null && !held)
+            {
+                Engine.PointerUp();
+                held = null;
+            }
+            Engine.Step();
+        }
+        Engine.Run(5);
+        return UnityEngine.Object.FindObjectOfType<RankingPopUp>();
+    }
+
+    static int Fireworks(RankingPopUp rank)
+    {
+        return rank.fireContainer.GetComponentsInChildren<Particle2DSystem>().Count(p => p.isPlaying);
+    }
+
+    [Fact]
+    public void CompetitionRunEndsWithTheRanking()
+    {
+        Begin();
+        ModelController model = Kit.Find("viewController/modelController").GetComponent<ModelController>();
+        Assert.Equal("HairPage/hair2/hair2_3.png", model.unityArmature.armature.GetSlot("hair2").texture.name);
+        Assert.Equal(0, model.transform.localPosition.x, 2);
+        Assert.NotEqual(0, Kit.Find("Canvas/bgImag").GetComponent<UnityEngine.UI.RawImage>().uvRect.x);
+        RankingPopUp rank = Play(true);
+        Assert.True(Heard("competition/audience_cheer"));
+        Engine.Run(5);
+        Assert.Equal(5, Fireworks(rank));
+        Assert.Equal(200, rank.line5.localPosition.y, 1);
+        SkatingTests.Tap(rank.transform.Find("container/closeBtn").gameObject);
+        Engine.Run(5);
+        Assert.Contains(Engine.Lines, l => l.EndsWith("scene MapPage"));
+
+        Begin();
+        Play(false);
+        Engine.Run(5);
+        Assert.True(Heard("competition/contest_failure"));
+    }
+
+    // The score ratio sets the player's line: up to 0.6 last, up to 0.9 third (3 fireworks), above first (5).
+    [Fact]
+    public void RankingRule()
+    {
+        foreach ((float ratio, float y, int fires) in new[] { (0.6f, -200f, 0), (0.61f, 0f, 3), (0.9f, 0f, 3), (0.91f, 200f, 5) })
+        {
+            HostApp.Setup(Path.Combine(Path.GetTempPath(), "rank-" + Guid.NewGuid().ToString("N")));
+            Engine.Start("Level1");
+            RankingPopUp rank = BasePopUp.Show<RankingPopUp>("RankingPopUp");
+            rank.scoreRatio = ratio;
+            Engine.Run(8);
+            Assert.Equal(y, rank.line5.localPosition.y, 1);
+            Assert.Equal(fires, Fireworks(rank));
+            Assert.Equal(fires == 0, Heard("competition/contest_failure"));
+        }
+    }
+
+    // At most three cells at once, however often a new one is asked for.
+    [Fact]
+    public void GridHoldsAtMostThreeCells()
+    {
+        Begin();
+        Engine.Run(4);
+        for (int i = 0; i < 6; i++)
+            Kit.Find("viewController").SendMessage("NewAnimationButton");
+        Assert.True(Grid.childCount <= 3);
+        Engine.Run(20);
+        Assert.True(Grid.childCount <= 3);
+    }
+}

@@ -1,0 +1,204 @@
+// Story intro, level map and the map's pop-ups (issue 4), run through the host's scenes.
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class StoryMapTests
+{
+    const string Levels = "Canvas/viewController/container/btnContainer/Level";
+
+    static void Setup()
+    {
+        HostApp.Setup(Path.Combine(Path.GetTempPath(), "story-" + Guid.NewGuid().ToString("N")));
+    }
+
+    static void Begin(string scene)
+    {
+        Setup();
+        Engine.Start(scene);
+    }
+
+    static void Tap(string path)
+    {
+        GameObject go = Kit.Find(path);
+        Engine.PointerDown(go, Kit.ScreenPoint(go));
+        Engine.Step();
+        Engine.PointerUp();
+        Engine.Step();
+    }
+
+    // Time of the first log line ending with text (-1 when none).
+    static float At(string text)
+    {
+        string line = Engine.Lines.FirstOrDefault(l => l.EndsWith(" " + text));
+        return line == null ? -1 : float.Parse(line.Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    static int Count(string text)
+    {
+        return Engine.Lines.Count(l => l.EndsWith(" " + text));
+    }
+
+    [Fact]
+    public void StoryPagesThenMapAndSkip()
+    {
+        Begin("StoryPage");
+        Engine.Run(31);
+        Assert.Equal(1, At("sound story/1"), 1);
+        Assert.Equal(11, At("sound story/2"), 1);
+        Assert.Equal(21, At("sound story/3"), 1);
+        Assert.Equal("MapPage", SceneManager.GetActiveScene().name);
+
+        Begin("StoryPage");
+        Engine.Run(2);
+        Tap("Canvas/btnSkip");
+        Assert.Equal(1, Count("stop story/1"));
+        Assert.True(Kit.Find("Canvas/skipParticle").GetComponent<Particle2DSystem>().isPlaying);
+        Engine.Run(3);
+        Assert.True(Kit.Find("Canvas/bg2").activeSelf);
+        Assert.Null(Kit.Find("Canvas/bg1"));
+        Tap("Canvas/btnSkip");
+        Engine.Run(3);
+        Assert.Equal(1, Count("stop story/2"));
+        Assert.True(Kit.Find("Canvas/bg3").activeSelf);
+        Tap("Canvas/btnSkip");
+        Engine.Run(1);
+        Assert.Equal("MapPage", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void MapLevelTapLoadsLevel()
+    {
+        Begin("MapPage");
+        Engine.Run(2);
+        Tap(Levels + "1");
+        Assert.Equal(1, Count("sound UI/button_press"));
+        Assert.Equal(1, Count("sound Map/1"));
+        Engine.Run(1);
+        Assert.Equal(1.5f, Kit.Find("Canvas/viewController/container").transform.localScale.x, 2);
+        Engine.Run(3);
+        Assert.Equal("Level1", SceneManager.GetActiveScene().name);
+        Assert.Equal(2, PlayerPrefs.GetInt("UnlockMapLevel"));
+        Assert.Equal(1, PlayerPrefs.GetInt("lv_complete_count"));
+    }
+
+    [Fact]
+    public void StoryBoardShowsAndCloses()
+    {
+        Begin("MapPage");
+        Engine.Run(1);
+        StoryBoardPopup.ShowStoyBoard();
+        Engine.Run(3.5f);
+        const string c = "Canvas/StoryBoardPopup(Clone)/container/";
+        Assert.Equal("card1", Kit.Find(c + "cardInfo").GetComponent<RawImage>().texture.name);
+        Assert.Equal("story_1", Kit.Find(c + "bg").GetComponent<RawImage>().texture.name);
+        Assert.True(Kit.Find(c + "clip").activeSelf && Kit.Find(c + "closeBtn").activeSelf);
+        Assert.Equal(3, Count("sound UI/RopeSwing"));
+        Engine.Run(6.5f);
+        Assert.Null(Kit.Find("Canvas/StoryBoardPopup(Clone)"));
+
+        StoryBoardPopup.ShowStoyBoard();
+        Engine.Run(3.5f);
+        Tap(c + "closeBtn");
+        Engine.Run(2);
+        Assert.Null(Kit.Find("Canvas/StoryBoardPopup(Clone)"));
+    }
+
+    [Fact]
+    public void PresentBoxGivesRewardThenMap()
+    {
+        Begin("MapPage");
+        Engine.Run(1);
+        BasePopUp.Show<PresentPopupController>("PresentPopup");
+        const string c = "Canvas/PresentPopup(Clone)/container/";
+        Engine.Run(2);
+        Assert.False(Kit.Find(c + "box2").GetComponent<Button>().interactable);
+        Engine.Run(2);
+        Assert.True(Kit.Find(c + "box2").GetComponent<Button>().interactable);
+        Assert.Equal("box2_2", Kit.Find(c + "box2").GetComponent<Image>().sprite.name);
+        Tap(c + "box2");
+        Engine.Run(0.5f);
+        Assert.Equal("box2_1", Kit.Find(c + "box2").GetComponent<Image>().sprite.name);
+        Assert.False(Kit.Find(c + "box1").GetComponent<Button>().interactable);
+        Assert.Contains(Kit.Find(c + "reward").GetComponent<Image>().sprite.name, new[] { "1", "2", "3", "4", "5", "6", "7", "8" });
+        Engine.Run(3);
+        Assert.True(Kit.Find(c + "paticle").GetComponent<ParticleSystem>().isPlaying);
+        Engine.Run(3);
+        Assert.Equal(2, Count("scene MapPage"));
+    }
+
+    [Fact]
+    public void TalkAndProgress()
+    {
+        Begin("StoryPage");
+        Engine.Run(1);
+        SimpleTalkUIController talk = UnityEngine.Object.FindObjectOfType<SimpleTalkUIController>();
+        talk.ShowLeft("Hello there", "story/2");
+        Engine.Run(1);
+        Assert.Equal("Hello there", talk.leftTxt.text);
+        Assert.True(talk.leftBg.gameObject.activeSelf);
+        Assert.Equal(1, Count("sound story/2"));
+        talk.ShowRight("Hi");
+        Engine.Run(1);
+        Assert.False(talk.leftBg.gameObject.activeSelf);
+        Assert.Equal("Hi", talk.rightTxt.text);
+        bool next = false;
+        talk.onNext = () => next = true;
+        talk.ShowNextBtn();
+        Engine.Run(1);
+        Tap("Canvas/SimpleTalkUIController/btnNext");
+        Assert.True(next);
+        Assert.False(talk.btnNext.gameObject.activeSelf);
+
+        ProgressBar bar = UnityEngine.Object.FindObjectOfType<ProgressBar>();
+        bar.progress = 0.5f;
+        Engine.Run(1);
+        Assert.Equal(140, bar.probar.sizeDelta.x, 1);
+        Assert.Equal(140, bar.bar.anchoredPosition.x, 1);
+        bar.progress = 2;
+        Engine.Run(1);
+        Assert.Equal(280, bar.probar.sizeDelta.x, 1);
+    }
+
+    // Which levels show for an unlock level (the hand on the newest); rate-us at counts 3, 4 and 8, rated or not;
+    // Map/0 once when entered from the home page.
+    [Fact]
+    public void MapRules()
+    {
+        foreach (int unlock in new[] { 1, 3, 5, 6 })
+        {
+            Setup();
+            PlayerPrefs.SetInt("UnlockMapLevel", unlock);
+            Engine.Start("MapPage");
+            Engine.Run(1);
+            for (int i = 1; i <= 5; i++)
+                Assert.Equal(i <= unlock, Kit.Find(Levels + i).activeSelf);
+            Assert.Equal(unlock < 6, Kit.Find("Canvas/viewController/container/darkLayer").activeSelf);
+            if (unlock <= 5)
+                Assert.Equal(Kit.Find(Levels + unlock).transform.position, Kit.Find("Canvas/viewController/handTap").transform.position);
+        }
+
+        foreach ((int count, bool rated, bool shown) in new[] { (3, false, false), (4, false, true), (8, false, true), (4, true, false), (8, true, false) })
+        {
+            Setup();
+            PlayerPrefs.SetInt("lv_complete_count", count);
+            if (rated)
+                UnlockManager.instance.SaveRateused();
+            Engine.Start("MapPage");
+            Engine.Run(1);
+            Assert.Equal(shown, Kit.Find("Canvas/RateUsPopUp(Clone)") != null);
+        }
+
+        Setup();
+        HomePageManager.m_isEnteredHome = true;
+        Engine.Start("MapPage");
+        Engine.Run(1);
+        Assert.Equal(1, Count("sound Map/0"));
+        Assert.False(HomePageManager.m_isEnteredHome);
+    }
+}
