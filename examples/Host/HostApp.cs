@@ -27,8 +27,9 @@ namespace Host
                         reg.Invoke(null, null);
                 }
             }
-            Directory.CreateDirectory(dataDir);
-            Engine.DataPath = Path.GetFullPath(dataDir);
+            if (dataDir != null)
+                Engine.DataPath = Path.GetFullPath(dataDir);
+            Directory.CreateDirectory(Engine.DataPath);
             Engine.Reset();
             ResetStatics();
             PluginManager.Reset();

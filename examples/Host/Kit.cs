@@ -132,7 +132,7 @@ namespace Host
         {
             List<GameObject> roots = new List<GameObject>();
             foreach (Transform t in Object.FindObjectsOfType<Transform>())
-                if (t.parent == null)
+                if (t.parent == null && t.gameObject.hideFlags == HideFlags.None)
                     roots.Add(t.gameObject);
             return roots;
         }

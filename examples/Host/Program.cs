@@ -17,7 +17,7 @@ namespace Host
 
         public static int Main(string[] args)
         {
-            string data = "data";
+            string data = null;
             string scene = null;
             for (int i = 0; i < args.Length; i++)
             {

@@ -97,8 +97,8 @@ namespace UnityEngine
         {
             Time.s_time += Delta;
             Time.s_frame++;
-            DispatchPointer();
             RunStarts();
+            DispatchPointer();
             foreach (var c in s_live.ToArray()) if (c.m_started && Enabled(c)) Call(c, "Update");
             StepRoutines(false);
             foreach (var p in s_invokes.ToArray())
