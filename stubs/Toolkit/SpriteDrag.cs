@@ -24,13 +24,13 @@ public class SpriteDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         m_away = true;
         if (m_back != null) m_back.Kill();
         m_back = null;
-        m_offset = transform.position - Pointer(eventData);
+        m_offset = transform.position - Pointer(eventData.pressPosition);
         onBeginDrag.Invoke(GetComponent<SpriteRenderer>());
     }
 
     public void OnDrag(PointerEventData eventData)
     {
-        if (m_dragging) transform.position = Pointer(eventData) + m_offset;
+        if (m_dragging) transform.position = Pointer(eventData.position) + m_offset;
     }
 
     public void OnEndDrag(PointerEventData eventData)
@@ -58,9 +58,9 @@ public class SpriteDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         });
     }
 
-    Vector3 Pointer(PointerEventData eventData)
+    Vector3 Pointer(Vector2 screen)
     {
-        Vector3 point = Camera.main.ScreenToWorldPoint(eventData.position);
+        Vector3 point = Camera.main.ScreenToWorldPoint(screen);
         point.z = transform.position.z;
         return point;
     }

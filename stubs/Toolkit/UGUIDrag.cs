@@ -45,14 +45,14 @@ public class UGUIDrag : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
         var canvas = GameObject.FindGameObjectWithTag("Canvas");
         if (canvas != null) dragTarget.SetParent(canvas.transform, true);
         dragTarget.SetAsLastSibling();
-        m_offset = dragTarget.position - Pointer(eventData);
+        m_offset = dragTarget.position - Pointer(eventData.pressPosition);
         if (OnBeginDragAction != null) OnBeginDragAction(this, eventData);
     }
 
     public void OnDrag(PointerEventData eventData)
     {
         if (!m_dragging) return;
-        dragTarget.position = Pointer(eventData) + m_offset;
+        dragTarget.position = Pointer(eventData.position) + m_offset;
         if (OnDragAction != null) OnDragAction(this, eventData);
     }
 
@@ -94,9 +94,9 @@ public class UGUIDrag : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
         });
     }
 
-    Vector3 Pointer(PointerEventData eventData)
+    Vector3 Pointer(Vector2 screen)
     {
-        Vector3 point = Camera.main.ScreenToWorldPoint(eventData.position);
+        Vector3 point = Camera.main.ScreenToWorldPoint(screen);
         point.z = dragTarget.position.z;
         return point;
     }

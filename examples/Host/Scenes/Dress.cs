@@ -1,5 +1,5 @@
 // Host: Level4, the dress-up page (DressPageManager: the model in DressViewController's container, DressUIController
-// with the five category buttons, their item bars and bench marks), and the CheckListPopup prefab.
+// with the five category buttons, their item bars and bench marks).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -17,7 +17,6 @@ namespace Host
         public static void Register()
         {
             Engine.RegisterScene("Level4", Build);
-            Engine.RegisterPrefab("CheckListPopup", CheckList);
         }
 
         static void Build()
@@ -62,23 +61,6 @@ namespace Host
                 uiCtrl.benchOkArray[i] = Kit.Image("benchOk" + (i + 1), btn.transform, 40, -40, 50, 50).rectTransform;
                 uiCtrl.benchOkArray[i].localScale = Vector3.zero;
             }
-        }
-
-        // CheckListPopup: mask, container with the bg, eight step marks, a particle and a close button.
-        static GameObject CheckList()
-        {
-            RectTransform root = Kit.Rect("CheckListPopup", null, 0, 0, 768, 1024);
-            CheckListPopup p = root.gameObject.AddComponent<CheckListPopup>();
-            p.mask = Kit.Image("mask", root, 0, 0, 768, 1024);
-            p.mask.color = new Color(0, 0, 0, 0.5f);
-            p.container = Kit.Rect("container", root, 0, 0, 600, 700);
-            p.bg = Kit.Image("bg", p.container, 0, 0, 600, 700);
-            p.steps = new Image[8];
-            for (int i = 0; i < 8; i++)
-                p.steps[i] = Kit.Image("step" + (i + 1), p.container, 200, 280 - 75 * i, 50, 50);
-            p.particle = Kit.Go("particle", p.container).AddComponent<Particle2DSystem>();
-            Makeup.Touch("close", p.container, p, "Close").anchoredPosition = new Vector2(250, 300);
-            return root.gameObject;
         }
     }
 }

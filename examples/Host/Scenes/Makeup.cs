@@ -195,6 +195,7 @@ namespace Host
             ScribbleTool tool = img.gameObject.AddComponent<ScribbleTool>();
             tool._scribbleMode = ScribbleTool.ScribbleMode.DragTool;
             tool._scribbleType = type;
+            tool._penScale = type == ScribbleTool.ScribbleType.Erase ? 2 : 1;   // the cleansers rub wider
             tool._arrayPainter = new[] { painters.Find("MainPainter").GetComponent<RenderTexturePainter>(),
                 painters.Find("TempPainter").GetComponent<RenderTexturePainter>() };
             return tool;
