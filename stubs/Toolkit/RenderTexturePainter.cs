@@ -17,6 +17,7 @@ public class RenderTexturePainter : MonoBehaviour
     [NonSerialized] public Material canvasMat;
     [NonSerialized] public RenderTexture renderTexture;
     [SerializeField] private List<Vector2> m_strokes = new List<Vector2>();
+    [SerializeField] private int m_erased;
 
     public bool isInited { get; private set; }
     public int strokes { get { return m_strokes.Count; } }
@@ -48,6 +49,7 @@ public class RenderTexturePainter : MonoBehaviour
         {
             float r = 0.15f * Mathf.Min(size.x, size.y) * brushScale;
             m_strokes.RemoveAll(s => (s.x - local.x) * (s.x - local.x) + (s.y - local.y) * (s.y - local.y) <= r * r);
+            if (Mathf.Abs(local.x) <= size.x / 2 && Mathf.Abs(local.y) <= size.y / 2) m_erased++;
         }
         else
         {
@@ -79,12 +81,13 @@ public class RenderTexturePainter : MonoBehaviour
 
     public void ResetCanvas()
     {
-        m_strokes.Clear();
+        ClearCanvas();
     }
 
     public void ClearCanvas()
     {
         m_strokes.Clear();
+        m_erased = 0;
     }
 
     public void Dispose()
@@ -98,6 +101,6 @@ public class RenderTexturePainter : MonoBehaviour
 
     public override string Summary()
     {
-        return base.Summary() + " strokes " + m_strokes.Count;
+        return base.Summary() + " strokes " + m_strokes.Count + " erased " + m_erased + (sourceTexture ? " source=" + sourceTexture.name : "");
     }
 }
