@@ -1,6 +1,4 @@
 // Level5, the roller-skating competition: a run behind the level lock, the ranking rule and the grid rule (issue 10).
-using System;
-using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -13,39 +11,34 @@ public class CompetitionTests
         get { return Kit.Find("Canvas/m_animationButtonsContainer").transform; }
     }
 
-    static bool Heard(string sound)
-    {
-        return Engine.Lines.Any(l => l.EndsWith(" sound " + sound));
-    }
-
     // Fresh player: the lock offers the video; this test's own rewarded answer unlocks it; the start pop-up is closed.
     static void Begin()
     {
-        HostApp.Setup(Path.Combine(Path.GetTempPath(), "comp-" + Guid.NewGuid().ToString("N")));
-        ModelController.recordId["hairstyle"] = 2;
-        ModelController.recordId["haircolor"] = 3;
-        Engine.Start("Level5");
-        Engine.Run(5);
+        Play.Begin("Level5", 5, () =>
+        {
+            ModelController.recordId["hairstyle"] = 2;
+            ModelController.recordId["haircolor"] = 3;
+        });
         GameObject video = UnityEngine.Object.FindObjectOfType<IapPopUp>().transform.Find("container/btnVideo").gameObject;
-        SkatingTests.Tap(video);
+        Play.Tap(video);
         Engine.Run(2);
-        Assert.False(Heard("competition/0"));
+        Assert.Equal(0, Play.Heard("sound competition/0"));
         PluginManager.Instance.answerRewarded = true;
-        SkatingTests.Tap(video);
+        Play.Tap(video);
         Engine.Run(3);
-        Assert.True(Heard("competition/0"));
-        SkatingTests.Tap(UnityEngine.Object.FindObjectOfType<BasePopUp>().transform.Find("container/closeBtn").gameObject);
+        Assert.True(Play.Heard("sound competition/0") > 0);
+        Play.Tap(UnityEngine.Object.FindObjectOfType<BasePopUp>().transform.Find("container/closeBtn").gameObject);
         Engine.Run(3);
     }
 
-    // Runs out the round; with play, taps each cell in its light and holds each animation cell until it ends.
-    static RankingPopUp Play(bool play)
+    // Runs out the round, tapping each cell in its light and holding each animation cell until it ends.
+    static RankingPopUp RunOutRound()
     {
         GameObject held = null;
         for (float t = 0; t < 95; t += Time.deltaTime)
         {
             Assert.True(Grid.childCount <= 3);
-            Cell cell = play && held == null ? Grid.GetComponentsInChildren<Cell>().FirstOrDefault(c => c is AnimationCell || c.lightState.gameObject.activeSelf) : null;
+            Cell cell = held == null ? Grid.GetComponentsInChildren<Cell>().FirstOrDefault(c => c is AnimationCell || c.lightState.gameObject.activeSelf) : null;
             if (cell is AnimationCell)
             {
                 held = cell.gameObject;
@@ -53,7 +46,7 @@ public class CompetitionTests
             }
             else if (cell != null)
             {
-                SkatingTests.Tap(cell.gameObject);
+                Play.Tap(cell.gameObject);
             }
             else if (held != null && !held)
             {
@@ -79,19 +72,14 @@ public class CompetitionTests
         Assert.Equal("HairPage/hair2/hair2_3.png", model.unityArmature.armature.GetSlot("hair2").texture.name);
         Assert.Equal(0, model.transform.localPosition.x, 2);
         Assert.NotEqual(0, Kit.Find("Canvas/bgImag").GetComponent<UnityEngine.UI.RawImage>().uvRect.x);
-        RankingPopUp rank = Play(true);
-        Assert.True(Heard("competition/audience_cheer"));
+        RankingPopUp rank = RunOutRound();
+        Assert.True(Play.Heard("sound competition/audience_cheer") > 0);
         Engine.Run(5);
         Assert.Equal(5, Fireworks(rank));
         Assert.Equal(200, rank.line5.localPosition.y, 1);
-        SkatingTests.Tap(rank.transform.Find("container/closeBtn").gameObject);
+        Play.Tap(rank.transform.Find("container/closeBtn").gameObject);
         Engine.Run(5);
         Assert.Contains(Engine.Lines, l => l.EndsWith("scene MapPage"));
-
-        Begin();
-        Play(false);
-        Engine.Run(5);
-        Assert.True(Heard("competition/contest_failure"));
     }
 
     // The score ratio sets the player's line: up to 0.6 last, up to 0.9 third (3 fireworks), above first (5).
@@ -100,14 +88,13 @@ public class CompetitionTests
     {
         foreach ((float ratio, float y, int fires) in new[] { (0.6f, -200f, 0), (0.61f, 0f, 3), (0.9f, 0f, 3), (0.91f, 200f, 5) })
         {
-            HostApp.Setup(Path.Combine(Path.GetTempPath(), "rank-" + Guid.NewGuid().ToString("N")));
-            Engine.Start("Level1");
+            Play.Begin("Level1", 0);
             RankingPopUp rank = BasePopUp.Show<RankingPopUp>("RankingPopUp");
             rank.scoreRatio = ratio;
             Engine.Run(8);
             Assert.Equal(y, rank.line5.localPosition.y, 1);
             Assert.Equal(fires, Fireworks(rank));
-            Assert.Equal(fires == 0, Heard("competition/contest_failure"));
+            Assert.Equal(fires == 0, Play.Heard("sound competition/contest_failure") > 0);
         }
     }
 

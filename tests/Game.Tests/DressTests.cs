@@ -1,6 +1,5 @@
 // Level4, dress-up: a run behind the level lock, and the rule for its OK button (issue 9).
 using System;
-using System.IO;
 using System.Linq;
 using DragonBones;
 using Host;
@@ -13,24 +12,6 @@ public class DressTests
     const string UI = "Canvas/uiController/";
     static readonly string[] Kinds = { "jacket", "pant", "shoes", "socks", "headdress" };
 
-    static DressUIController Begin()
-    {
-        HostApp.Setup(Path.Combine(Path.GetTempPath(), "dress-" + Guid.NewGuid().ToString("N")));
-        Engine.Start("Level4");
-        Engine.Run(3);
-        return UnityEngine.Object.FindObjectOfType<DressUIController>();
-    }
-
-    static void Tap(string path)
-    {
-        GameObject go = Kit.Find(path);
-        Assert.NotNull(go);
-        Engine.PointerDown(go, Kit.ScreenPoint(go));
-        Engine.Step();
-        Engine.PointerUp();
-        Engine.Run(0.5f);
-    }
-
     static string Slot(string name)
     {
         return Kit.Find("viewController/container/modelController/unityArmature/" + name).GetComponent<Slot>().texture.name;
@@ -39,17 +20,18 @@ public class DressTests
     [Fact]
     public void FiveItemsShowTheOkButtonWhichLoadsTheMap()
     {
-        DressUIController ui = Begin();
+        Play.Begin("Level4", 3);
+        DressUIController ui = UnityEngine.Object.FindObjectOfType<DressUIController>();
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<ScenLockedController>());
         Assert.Equal("dressup/bottoms/bottoms9.png", Slot("bottoms"));
         string bar = UI + "rightBar/secondBar/m_SecondContent/";
-        Tap(bar + "jacketIcons/content/jacket_6");   // video lock: not rewarded, stays locked
+        Play.Tap(bar + "jacketIcons/content/jacket_6", 0.5f);   // video lock: not rewarded, stays locked
         Assert.Contains(Engine.Lines, l => l.EndsWith(" ad video"));
         Assert.Equal("transparentSprite", Slot("socks_l"));
         foreach (string kind in Kinds)
         {
-            Tap(UI + "firstBar/" + kind + "Btn");
-            Tap(bar + kind + "Icons/content/" + kind + "_2");
+            Play.Tap(UI + "firstBar/" + kind + "Btn", 0.5f);
+            Play.Tap(bar + kind + "Icons/content/" + kind + "_2", 0.5f);
         }
         Engine.Run(1);
         Assert.Equal("dressup/jacket0/jacket0_2.png", Slot("jacket0"));
@@ -61,15 +43,15 @@ public class DressTests
         Assert.NotNull(ui.iconBars[0].Find("content/jacket_6/lockImg"));
         Assert.All(ui.benchOkArray, b => Assert.Equal(1, b.localScale.x, 2));
         Assert.Equal(1, ui.okBtn.localScale.x, 2);
-        Tap(UI + "okBtn");
-        Engine.Run(2);
+        Play.Tap(UI + "okBtn", 2.5f);
         Assert.Equal("MapPage", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
     public void CheckCompleteAllShowsOkOnlyAfterFiveStepsAndOnce()
     {
-        DressUIController ui = Begin();
+        Play.Begin("Level4", 3);
+        DressUIController ui = UnityEngine.Object.FindObjectOfType<DressUIController>();
         DressPageManager page = DressPageManager.Instance;
         page.STEP_1 = page.STEP_2 = page.STEP_3 = page.STEP_4 = true;
         page.CheckCompleteAll();

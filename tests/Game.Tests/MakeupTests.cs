@@ -1,5 +1,4 @@
 // Level3, make-up: a run behind the level lock, and the rules it rests on (issue 8).
-using System;
 using System.IO;
 using Host;
 using UnityEngine;
@@ -12,43 +11,6 @@ public class MakeupTests
     const string Pages = "Canvas/uiController/firstBar/m_pageContent/";
     const string Lip = "viewController/model/makeup/Lipstick";
 
-    static string Begin()
-    {
-        string dir = Path.Combine(Path.GetTempPath(), "makeup-" + Guid.NewGuid().ToString("N"));
-        HostApp.Setup(dir);
-        Engine.Start("Level3");
-        Engine.Run(3);
-        return dir;
-    }
-
-    static void Tap(string path)
-    {
-        GameObject go = Kit.Find(path);
-        Assert.NotNull(go);
-        Engine.PointerDown(go, Kit.ScreenPoint(go));
-        Engine.Step();
-        Engine.PointerUp();
-        Engine.Run(0.5f);
-    }
-
-    // Drags the tool onto `to`, sweeps its box row by row for 1 s, releases.
-    static void Drag(string tool, string to)
-    {
-        GameObject go = Kit.Find(tool), target = Kit.Find(to);
-        Vector2 from = Kit.ScreenPoint(go), c = Kit.ScreenPoint(target), h = Kit.ScreenHalfSize(target);
-        Engine.PointerDown(go, from);
-        Engine.Step();
-        for (int i = 1; i <= 60; i++)
-        {
-            Vector2 p = i <= 30 ? Vector2.Lerp(from, c, i / 30f)
-                : c + new Vector2(h.x * ((i % 10) / 4.5f - 1), h.y * (1 - (i - 30) / 15f));
-            Engine.PointerMove(p);
-            Engine.Step();
-        }
-        Engine.PointerUp();
-        Engine.Run(1);
-    }
-
     static int Strokes(Transform makeup)
     {
         return makeup.Find("Lipstick/MainPainter").GetComponent<RenderTexturePainter>().strokes;
@@ -57,25 +19,24 @@ public class MakeupTests
     [Fact]
     public void MakeupRunSavesTheFacePictureAndKeepsTheFace()
     {
-        string dir = Begin();
+        string dir = Play.Begin("Level3", 3);
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<ScenLockedController>());
         MakeupViewController view = UnityEngine.Object.FindObjectOfType<MakeupViewController>();
         for (int i = 0; i < 6; i++)
-            Tap("Canvas/uiController/nextBtn");
-        Tap(Pages + "Page7/singleLipstickTool");
-        Tap("Canvas/uiController/rightBar/secondBar/m_SecondContent/matte_lipIcons/content/matte_lip_2");
+            Play.Tap("Canvas/uiController/nextBtn", 0.5f);
+        Play.Tap(Pages + "Page7/singleLipstickTool", 0.5f);
+        Play.Tap("Canvas/uiController/rightBar/secondBar/m_SecondContent/matte_lipIcons/content/matte_lip_2", 0.5f);
         Assert.Equal("makeup/lip/matte_lip/2.png", view.singleLipstickTool._lastTexture.name);
 
-        Drag(Pages + "Page7/singleLipstickTool", Lip);
+        Play.Drag(Pages + "Page7/singleLipstickTool", Lip, 1, 1);
         int painted = Strokes(view.makeup);
         Assert.True(painted > 0);
-        Drag(Pages + "Page7/singleLipstickCleanser", Lip);
+        Play.Drag(Pages + "Page7/singleLipstickCleanser", Lip, 1, 1);
         Assert.True(Strokes(view.makeup) < painted);
-        Drag(Pages + "Page7/singleLipstickTool", Lip);
+        Play.Drag(Pages + "Page7/singleLipstickTool", Lip, 1, 1);
 
-        Tap("Canvas/uiController/nextBtn");
-        Tap("Canvas/uiController/okBtn");
-        Engine.Run(3);
+        Play.Tap("Canvas/uiController/nextBtn", 0.5f);
+        Play.Tap("Canvas/uiController/okBtn", 3.5f);
         Assert.True(File.Exists(Path.Combine(dir, "MAKEUP_FACE.png")));
         Assert.Equal("MapPage", SceneManager.GetActiveScene().name);
         Transform kept = MakeupViewController.notdestroyMakeup;
@@ -85,7 +46,7 @@ public class MakeupTests
     [Fact]
     public void PageChangeRuleAndPerformKitPng()
     {
-        string dir = Begin();
+        string dir = Play.Begin("Level3", 3);
         MakeupUIController ui = UnityEngine.Object.FindObjectOfType<MakeupUIController>();
         PageView pages = ui.firstBar.GetComponent<PageView>();
         // page: prev, next, OK shown

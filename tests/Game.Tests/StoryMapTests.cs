@@ -1,6 +1,4 @@
 // Story intro, level map and the map's pop-ups (issue 4), run through the host's scenes.
-using System;
-using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -12,26 +10,6 @@ public class StoryMapTests
 {
     const string Levels = "Canvas/viewController/container/btnContainer/Level";
 
-    static void Setup()
-    {
-        HostApp.Setup(Path.Combine(Path.GetTempPath(), "story-" + Guid.NewGuid().ToString("N")));
-    }
-
-    static void Begin(string scene)
-    {
-        Setup();
-        Engine.Start(scene);
-    }
-
-    static void Tap(string path)
-    {
-        GameObject go = Kit.Find(path);
-        Engine.PointerDown(go, Kit.ScreenPoint(go));
-        Engine.Step();
-        Engine.PointerUp();
-        Engine.Step();
-    }
-
     // Time of the first log line ending with text (-1 when none).
     static float At(string text)
     {
@@ -39,34 +17,27 @@ public class StoryMapTests
         return line == null ? -1 : float.Parse(line.Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
     }
 
-    static int Count(string text)
-    {
-        return Engine.Lines.Count(l => l.EndsWith(" " + text));
-    }
-
     [Fact]
     public void StoryPagesThenMapAndSkip()
     {
-        Begin("StoryPage");
-        Engine.Run(31);
+        Play.Begin("StoryPage", 31);
         Assert.Equal(1, At("sound story/1"), 1);
         Assert.Equal(11, At("sound story/2"), 1);
         Assert.Equal(21, At("sound story/3"), 1);
         Assert.Equal("MapPage", SceneManager.GetActiveScene().name);
 
-        Begin("StoryPage");
-        Engine.Run(2);
-        Tap("Canvas/btnSkip");
-        Assert.Equal(1, Count("stop story/1"));
+        Play.Begin("StoryPage", 2);
+        Play.Tap("Canvas/btnSkip");
+        Assert.Equal(1, Play.Heard("stop story/1"));
         Assert.True(Kit.Find("Canvas/skipParticle").GetComponent<Particle2DSystem>().isPlaying);
         Engine.Run(3);
         Assert.True(Kit.Find("Canvas/bg2").activeSelf);
         Assert.Null(Kit.Find("Canvas/bg1"));
-        Tap("Canvas/btnSkip");
+        Play.Tap("Canvas/btnSkip");
         Engine.Run(3);
-        Assert.Equal(1, Count("stop story/2"));
+        Assert.Equal(1, Play.Heard("stop story/2"));
         Assert.True(Kit.Find("Canvas/bg3").activeSelf);
-        Tap("Canvas/btnSkip");
+        Play.Tap("Canvas/btnSkip");
         Engine.Run(1);
         Assert.Equal("MapPage", SceneManager.GetActiveScene().name);
     }
@@ -74,11 +45,10 @@ public class StoryMapTests
     [Fact]
     public void MapLevelTapLoadsLevel()
     {
-        Begin("MapPage");
-        Engine.Run(2);
-        Tap(Levels + "1");
-        Assert.Equal(1, Count("sound UI/button_press"));
-        Assert.Equal(1, Count("sound Map/1"));
+        Play.Begin("MapPage", 2);
+        Play.Tap(Levels + "1");
+        Assert.Equal(1, Play.Heard("sound UI/button_press"));
+        Assert.Equal(1, Play.Heard("sound Map/1"));
         Engine.Run(1);
         Assert.Equal(1.5f, Kit.Find("Canvas/viewController/container").transform.localScale.x, 2);
         Engine.Run(3);
@@ -90,21 +60,20 @@ public class StoryMapTests
     [Fact]
     public void StoryBoardShowsAndCloses()
     {
-        Begin("MapPage");
-        Engine.Run(1);
+        Play.Begin("MapPage", 1);
         StoryBoardPopup.ShowStoyBoard();
         Engine.Run(3.5f);
         const string c = "Canvas/StoryBoardPopup(Clone)/container/";
         Assert.Equal("card1", Kit.Find(c + "cardInfo").GetComponent<RawImage>().texture.name);
         Assert.Equal("story_1", Kit.Find(c + "bg").GetComponent<RawImage>().texture.name);
         Assert.True(Kit.Find(c + "clip").activeSelf && Kit.Find(c + "closeBtn").activeSelf);
-        Assert.Equal(3, Count("sound UI/RopeSwing"));
+        Assert.Equal(3, Play.Heard("sound UI/RopeSwing"));
         Engine.Run(6.5f);
         Assert.Null(Kit.Find("Canvas/StoryBoardPopup(Clone)"));
 
         StoryBoardPopup.ShowStoyBoard();
         Engine.Run(3.5f);
-        Tap(c + "closeBtn");
+        Play.Tap(c + "closeBtn");
         Engine.Run(2);
         Assert.Null(Kit.Find("Canvas/StoryBoardPopup(Clone)"));
     }
@@ -112,8 +81,7 @@ public class StoryMapTests
     [Fact]
     public void PresentBoxGivesRewardThenMap()
     {
-        Begin("MapPage");
-        Engine.Run(1);
+        Play.Begin("MapPage", 1);
         BasePopUp.Show<PresentPopupController>("PresentPopup");
         const string c = "Canvas/PresentPopup(Clone)/container/";
         Engine.Run(2);
@@ -121,7 +89,7 @@ public class StoryMapTests
         Engine.Run(2);
         Assert.True(Kit.Find(c + "box2").GetComponent<Button>().interactable);
         Assert.Equal("box2_2", Kit.Find(c + "box2").GetComponent<Image>().sprite.name);
-        Tap(c + "box2");
+        Play.Tap(c + "box2");
         Engine.Run(0.5f);
         Assert.Equal("box2_1", Kit.Find(c + "box2").GetComponent<Image>().sprite.name);
         Assert.False(Kit.Find(c + "box1").GetComponent<Button>().interactable);
@@ -129,20 +97,19 @@ public class StoryMapTests
         Engine.Run(3);
         Assert.True(Kit.Find(c + "paticle").GetComponent<ParticleSystem>().isPlaying);
         Engine.Run(3);
-        Assert.Equal(2, Count("scene MapPage"));
+        Assert.Equal(2, Play.Heard("scene MapPage"));
     }
 
     [Fact]
     public void TalkAndProgress()
     {
-        Begin("StoryPage");
-        Engine.Run(1);
+        Play.Begin("StoryPage", 1);
         SimpleTalkUIController talk = UnityEngine.Object.FindObjectOfType<SimpleTalkUIController>();
         talk.ShowLeft("Hello there", "story/2");
         Engine.Run(1);
         Assert.Equal("Hello there", talk.leftTxt.text);
         Assert.True(talk.leftBg.gameObject.activeSelf);
-        Assert.Equal(1, Count("sound story/2"));
+        Assert.Equal(1, Play.Heard("sound story/2"));
         talk.ShowRight("Hi");
         Engine.Run(1);
         Assert.False(talk.leftBg.gameObject.activeSelf);
@@ -151,7 +118,7 @@ public class StoryMapTests
         talk.onNext = () => next = true;
         talk.ShowNextBtn();
         Engine.Run(1);
-        Tap("Canvas/SimpleTalkUIController/btnNext");
+        Play.Tap("Canvas/SimpleTalkUIController/btnNext");
         Assert.True(next);
         Assert.False(talk.btnNext.gameObject.activeSelf);
 
@@ -172,10 +139,7 @@ public class StoryMapTests
     {
         foreach (int unlock in new[] { 1, 3, 5, 6 })
         {
-            Setup();
-            PlayerPrefs.SetInt("UnlockMapLevel", unlock);
-            Engine.Start("MapPage");
-            Engine.Run(1);
+            Play.Begin("MapPage", 1, () => PlayerPrefs.SetInt("UnlockMapLevel", unlock));
             for (int i = 1; i <= 5; i++)
                 Assert.Equal(i <= unlock, Kit.Find(Levels + i).activeSelf);
             Assert.Equal(unlock < 6, Kit.Find("Canvas/viewController/container/darkLayer").activeSelf);
@@ -185,20 +149,17 @@ public class StoryMapTests
 
         foreach ((int count, bool rated, bool shown) in new[] { (3, false, false), (4, false, true), (8, false, true), (4, true, false), (8, true, false) })
         {
-            Setup();
-            PlayerPrefs.SetInt("lv_complete_count", count);
-            if (rated)
-                UnlockManager.instance.SaveRateused();
-            Engine.Start("MapPage");
-            Engine.Run(1);
+            Play.Begin("MapPage", 1, () =>
+            {
+                PlayerPrefs.SetInt("lv_complete_count", count);
+                if (rated)
+                    UnlockManager.instance.SaveRateused();
+            });
             Assert.Equal(shown, Kit.Find("Canvas/RateUsPopUp(Clone)") != null);
         }
 
-        Setup();
-        HomePageManager.m_isEnteredHome = true;
-        Engine.Start("MapPage");
-        Engine.Run(1);
-        Assert.Equal(1, Count("sound Map/0"));
+        Play.Begin("MapPage", 1, () => HomePageManager.m_isEnteredHome = true);
+        Assert.Equal(1, Play.Heard("sound Map/0"));
         Assert.False(HomePageManager.m_isEnteredHome);
     }
 }
