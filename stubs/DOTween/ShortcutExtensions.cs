@@ -67,16 +67,6 @@ namespace DG.Tweening
             return V3(t, () => t.position, v => t.position = v, endValue, duration);
         }
 
-        public static Tweener DOMoveX(this Transform t, float endValue, float duration)
-        {
-            return Value(t, () => t.position.x, x => { var v = t.position; v.x = x; t.position = v; }, endValue, duration);
-        }
-
-        public static Tweener DOMoveY(this Transform t, float endValue, float duration)
-        {
-            return Value(t, () => t.position.y, y => { var v = t.position; v.y = y; t.position = v; }, endValue, duration);
-        }
-
         public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration)
         {
             return V3(t, () => t.localPosition, v => t.localPosition = v, endValue, duration);
@@ -140,11 +130,6 @@ namespace DG.Tweening
         public static Tweener DOFade(this Graphic g, float endValue, float duration)
         {
             return Value(g, () => g.color.a, a => { var c = g.color; c.a = a; g.color = c; }, endValue, duration);
-        }
-
-        public static Tweener DOFade(this SpriteRenderer r, float endValue, float duration)
-        {
-            return Value(r, () => r.color.a, a => { var c = r.color; c.a = a; r.color = c; }, endValue, duration);
         }
 
         public static Tweener DOFillAmount(this Image i, float endValue, float duration)

@@ -19,7 +19,7 @@ namespace DG.Tweening
         internal LoopType m_loopType;
         internal Ease m_ease = Ease.OutQuad;
         internal bool m_started, m_killed, m_nested;
-        internal TweenCallback m_onComplete, m_onUpdate;
+        internal TweenCallback m_onComplete;
 
         int Count { get { return m_loops < 0 ? int.MaxValue : Math.Max(m_loops, 1); } }
         internal float Full { get { return m_loops < 0 ? float.PositiveInfinity : m_duration * Count; } }
@@ -85,7 +85,6 @@ namespace DG.Tweening
             bool back = m_loopType == LoopType.Yoyo && n % 2 == 1;
             if (!m_killed) Goto(back ? m_duration - local : local, n != m_loop, back);
             m_loop = n;
-            if (m_onUpdate != null && !m_killed) m_onUpdate();
         }
 
         internal static float Eval(Ease ease, float p)
@@ -177,12 +176,6 @@ namespace DG.Tweening
         public Sequence Join(Tween t)
         {
             return Add(m_lastAt, t, null);
-        }
-
-        public Sequence Insert(float atPosition, Tween t)
-        {
-            m_lastAt = atPosition;
-            return Add(atPosition, t, null);
         }
 
         public Sequence AppendInterval(float interval)
@@ -278,7 +271,7 @@ namespace DG.Tweening
                 catch (Exception e)
                 {
                     t.m_killed = true;
-                    Debug.LogException(e);
+                    Engine.LogException(e);
                 }
             }
             s_tweens.RemoveAll(t => t.m_killed || t.m_nested);
@@ -364,12 +357,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.m_onUpdate = action;
-            return t;
-        }
-
         // Tweens play on their own; Play only hands the tween back.
         public static T Play<T>(this T t) where T : Tween
         {
@@ -388,11 +375,6 @@ namespace DG.Tweening
                 if (!t.m_killed) t.Complete();
             }
             t.m_killed = true;
-        }
-
-        public static bool IsActive(this Tween t)
-        {
-            return t != null && !t.m_killed;
         }
 
         // Waits until the tween has completed or was killed.

@@ -8,7 +8,6 @@ namespace DragonBones
     public class EventObject
     {
         public const string COMPLETE = "complete";
-        public string type;
     }
 
     public class UnityFactory
@@ -102,7 +101,7 @@ namespace DragonBones
         {
             List<Action<string, EventObject>> list;
             if (!m_listeners.TryGetValue(type, out list)) return;
-            var e = new EventObject { type = type };
+            var e = new EventObject();
             foreach (var listener in list.ToArray()) listener(type, e);
         }
 

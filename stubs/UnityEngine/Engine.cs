@@ -244,18 +244,16 @@ namespace UnityEngine
             Log("exception " + e.GetType().Name + ": " + e.Message + " " + at);
         }
 
-        internal static void SendMessage(GameObject go, string method, object value, SendMessageOptions options)
+        internal static void SendMessage(GameObject go, string method)
         {
             bool any = false;
             foreach (var c in go.m_components.ToArray())
             {
                 if (!(c is MonoBehaviour)) continue;
-                MethodInfo m = value != null ? FindMethod(c.GetType(), method, 1) : null;
-                if (m != null && m.GetParameters()[0].ParameterType.IsInstanceOfType(value)) { Invoke(c, m, new[] { value }); any = true; continue; }
-                m = FindMethod(c.GetType(), method, 0);
+                MethodInfo m = FindMethod(c.GetType(), method, 0);
                 if (m != null) { Invoke(c, m, null); any = true; }
             }
-            if (!any && options == SendMessageOptions.RequireReceiver) Log("SendMessage " + method + " has no receiver!");
+            if (!any) Log("SendMessage " + method + " has no receiver!");
         }
 
         // ---- coroutines ----

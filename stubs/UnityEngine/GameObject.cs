@@ -25,7 +25,6 @@ namespace UnityEngine
         public Transform transform => m_transform;
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public bool activeSelf => m_activeSelf;
         public bool activeInHierarchy => m_activeSelf && !m_destroyed && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy);
 
@@ -71,11 +70,8 @@ namespace UnityEngine
         public T GetComponent<T>() => m_transform.GetComponent<T>();
         public Component GetComponent(Type type) => m_transform.GetComponent(type);
         public T[] GetComponents<T>() => m_transform.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => m_transform.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_transform.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => m_transform.GetComponentInParent<T>();
-        public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Engine.SendMessage(this, method, value, options); }
-        public void SendMessage(string method, SendMessageOptions options) { Engine.SendMessage(this, method, null, options); }
+        public void SendMessage(string method) { Engine.SendMessage(this, method); }
 
         // A name anywhere, or a path from a root ("a/b", "/a").
         public static GameObject Find(string name)
@@ -119,7 +115,6 @@ namespace UnityEngine
 
         public GameObject gameObject => m_gameObject;
         public Transform transform => m_gameObject.transform;
-        public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
         internal override string GetName() => m_gameObject.name;
         internal override void SetName(string value) { m_gameObject.name = value; }
 
@@ -159,16 +154,6 @@ namespace UnityEngine
             list.AddRange(t.GetComponents<T>());
             foreach (var child in t.m_children.ToArray()) Collect(child, includeInactive, list);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.GetComponent<T>();
-                if (c != null && t.gameObject.activeInHierarchy) return c;
-            }
-            return default(T);
-        }
-        public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Engine.SendMessage(m_gameObject, method, value, options); }
     }
 
     public class Behaviour : Component
@@ -211,8 +196,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) { Engine.s_invokes.Add(new Engine.Pending { owner = this, method = methodName, due = Time.s_time + time, rate = -1 }); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.s_invokes.Add(new Engine.Pending { owner = this, method = methodName, due = Time.s_time + time, rate = repeatRate }); }
-        public void CancelInvoke() { Engine.s_invokes.RemoveAll(p => p.owner == this); }
         public void CancelInvoke(string methodName) { Engine.s_invokes.RemoveAll(p => p.owner == this && p.method == methodName); }
-        public bool IsInvoking(string methodName) => Engine.s_invokes.Exists(p => p.owner == this && p.method == methodName);
     }
 }

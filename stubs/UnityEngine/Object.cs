@@ -88,7 +88,6 @@ namespace UnityEngine
             var go = new GameObject(src.name);
             go.m_activeSelf = src.m_activeSelf;
             go.tag = src.tag;
-            go.layer = src.layer;
             map[src] = go;
             if (src.transform is RectTransform) go.AddComponent<RectTransform>();
             if (parent != null) go.transform.SetParent(parent, false);

@@ -12,7 +12,7 @@ namespace UnityEngine
         static string FilePath => Path.Combine(Engine.DataPath, "PlayerPrefs.txt");
         static readonly CultureInfo s_inv = CultureInfo.InvariantCulture;
 
-        // One line a key: key, tab, i/f/s, tab, value (text escaped for tabs and new lines).
+        // One line a key: key, tab, i/s, tab, value (text escaped for tabs and new lines).
         internal static void Load()
         {
             s_values = new SortedDictionary<string, object>();
@@ -23,7 +23,6 @@ namespace UnityEngine
                 if (p.Length < 3) continue;
                 string v = Unescape(p[2]);
                 if (p[1] == "i") s_values[p[0]] = int.Parse(v, s_inv);
-                else if (p[1] == "f") s_values[p[0]] = float.Parse(v, s_inv);
                 else s_values[p[0]] = v;
             }
         }
@@ -34,7 +33,7 @@ namespace UnityEngine
             var lines = new List<string>();
             foreach (var kv in s_values)
             {
-                string t = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
+                string t = kv.Value is int ? "i" : "s";
                 lines.Add(kv.Key + "\t" + t + "\t" + Escape(string.Format(s_inv, "{0}", kv.Value)));
             }
             File.WriteAllLines(FilePath, lines);
@@ -44,10 +43,8 @@ namespace UnityEngine
         static string Unescape(string s) => s.Replace("\\n", "\n").Replace("\\t", "\t").Replace("\\\\", "\\");
 
         public static void SetInt(string key, int value) { s_values[key] = value; }
-        public static void SetFloat(string key, float value) { s_values[key] = value; }
         public static void SetString(string key, string value) { s_values[key] = value ?? ""; }
         public static int GetInt(string key, int defaultValue = 0) { object v; return s_values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0) { object v; return s_values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { object v; return s_values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
         public static bool HasKey(string key) => s_values.ContainsKey(key);
     }

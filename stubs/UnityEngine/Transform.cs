@@ -149,14 +149,6 @@ namespace UnityEngine
         internal override Vector3 GetLocal() { Vector2 v = AnchorPoint() + m_anchoredPosition; return new Vector3(v.x, v.y, m_local.z); }
         internal override void SetLocal(Vector3 v) { m_anchoredPosition = (Vector2)v - AnchorPoint(); m_local.z = v.z; }
 
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            Rect r = rect;
-            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-        }
         internal override void CopyFrom(Transform src)
         {
             base.CopyFrom(src);

@@ -10,7 +10,6 @@ namespace UnityEngine
         public string url { get; private set; }
         public string error { get; private set; }
         public bool isDone => true;
-        public float progress => 1;
         public override bool keepWaiting => false;
 
         public WWW(string url)
@@ -21,8 +20,6 @@ namespace UnityEngine
             else error = "Couldn't open file " + path;
         }
 
-        public byte[] bytes => m_bytes;
-        public string text => System.Text.Encoding.UTF8.GetString(m_bytes);
         public Texture2D texture => MakeTexture();
         public Texture2D textureNonReadable => MakeTexture();
         Texture2D MakeTexture()

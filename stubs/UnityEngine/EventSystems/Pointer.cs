@@ -71,7 +71,6 @@ namespace UnityEngine
             PointerEventData e = s_press;
             if (e == null)
                 return;
-            e.delta = screen - e.position;
             e.position = screen;
             if (e.pointerDrag == null)
                 return;
@@ -92,7 +91,6 @@ namespace UnityEngine
             s_press = null;
             if (e == null)
                 return;
-            e.delta = Vector2.zero;
             Send<IPointerUpHandler>(e.pointerPress, h => h.OnPointerUp(e));
             if (e.dragging)
                 Send<IEndDragHandler>(e.pointerDrag, h => h.OnEndDrag(e));

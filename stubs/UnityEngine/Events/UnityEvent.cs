@@ -8,7 +8,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
     public class PersistentCall
@@ -29,7 +28,6 @@ namespace UnityEngine.Events
             m_calls.Add(new PersistentCall { target = target, method = method, argument = argument });
         }
         internal void Add(Delegate d) { if (d != null) m_listeners.Add(d); }
-        internal void Remove(Delegate d) { m_listeners.Remove(d); }
 
         // Runtime listeners first, then the persistent calls: a method found by name on the target (public or not),
         // with the call's own argument, else the event's argument, else no parameter.
@@ -76,7 +74,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
         public void Invoke() { Fire(new object[0]); }
     }
 
@@ -84,15 +81,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
         public void Invoke(T0 arg0) { Fire(new object[] { arg0 }); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
-        public void Invoke(T0 arg0, T1 arg1) { Fire(new object[] { arg0, arg1 }); }
     }
 }

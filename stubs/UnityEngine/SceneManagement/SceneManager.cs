@@ -1,8 +1,6 @@
 // Stand-in for UnityEngine.SceneManagement (engine, not rebuilt): scene loads run the host's registered builders.
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
     public struct Scene
     {
         public string name { get; internal set; }
@@ -13,14 +11,11 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() { return new Scene { name = Engine.s_scene }; }
 
         // At the end of the frame: the scene's objects (but DontDestroyOnLoad ones) go, the builder runs, "scene NAME".
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             var op = new AsyncOperation { m_scene = sceneName };
             Engine.s_loads.Add(op);
             return op;
         }
-        public static void LoadScene(string sceneName) { LoadSceneAsync(sceneName); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadSceneAsync(sceneName); }
     }
 }

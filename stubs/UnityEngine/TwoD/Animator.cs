@@ -15,7 +15,6 @@ namespace UnityEngine
         }
 
         [SerializeField] List<ClipEvent> m_Events = new List<ClipEvent>();
-        public bool loop;             // stand-in member: the clip wraps at its last event
         float m_Time;
         int m_Next;
 
@@ -42,17 +41,11 @@ namespace UnityEngine
             if (m_Events.Count == 0)
                 return;
             m_Time += Time.deltaTime;
-            float last = m_Events[m_Events.Count - 1].time;
             while (isActiveAndEnabled)
             {
                 if (m_Next < m_Events.Count && m_Events[m_Next].time <= m_Time)
                 {
                     gameObject.SendMessage(m_Events[m_Next++].method);
-                }
-                else if (loop && m_Next == m_Events.Count && last > 0 && m_Time >= last)
-                {
-                    m_Time -= last;
-                    m_Next = 0;
                 }
                 else
                 {

@@ -1,14 +1,10 @@
 // Stand-in for UnityEngine's Canvas and RectTransformUtility (engine UI, not rebuilt): the Canvas is a world object.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode;
         public Camera worldCamera;
-        public int sortingOrder;
     }
 
     public static class RectTransformUtility

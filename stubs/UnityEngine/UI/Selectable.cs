@@ -22,7 +22,7 @@ namespace UnityEngine.UI
         // A left click reaching an enabled, interactable control.
         protected bool Clicked(PointerEventData eventData)
         {
-            return eventData.button == PointerEventData.InputButton.Left && isActiveAndEnabled && IsInteractable();
+            return isActiveAndEnabled && IsInteractable();
         }
     }
 
