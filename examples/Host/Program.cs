@@ -285,8 +285,7 @@ namespace Host
             {
                 method = Arg(a, 2);
                 args = a.Skip(3).ToList();
-                targets.Add(go);
-                targets.AddRange(go.GetComponents<Component>());
+                targets.AddRange(go.GetComponents<Component>().Where(c => c.GetType().Assembly == typeof(LoadingStudio).Assembly));
             }
             else
             {
@@ -307,6 +306,8 @@ namespace Host
                 {
                     if (m.Name != method || m.ContainsGenericParameters)
                         continue;
+                    if (PassesLock(m))
+                        throw new ArgumentException("the locks stay in force: no call unlocks or reaches a locked page");
                     object[] values = Values(m.GetParameters(), args);
                     if (values == null)
                         continue;
@@ -317,6 +318,15 @@ namespace Host
                 }
             }
             throw new ArgumentException("no method " + method + " taking " + args.Count + " argument(s)");
+        }
+
+        // A call that would unlock a level or an item (reading the unlock state is fine), or run a page that a level
+        // lock covers.
+        static bool PassesLock(MethodInfo m)
+        {
+            Type t = m.DeclaringType;
+            bool unlocks = t == typeof(UnlockManager) || t == typeof(Messenger) || t == typeof(ScenLockedController) || m.Name.Contains("Unlock");
+            return (unlocks && !m.Name.StartsWith("Get")) || UnityEngine.Object.FindObjectOfType<ScenLockedController>() != null;
         }
 
         static object FirstOf(Type type)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's 2D physics queries (engine, not rebuilt): box colliders, point and ray queries, no simulation.
+// Stand-in for UnityEngine's 2D physics queries (engine, not rebuilt): box colliders and point queries (the game casts with a zero direction), no simulation.
 using System.Collections.Generic;
 
 namespace UnityEngine
