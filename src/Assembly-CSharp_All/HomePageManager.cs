@@ -5,11 +5,6 @@ public class HomePageManager : GamePageManager
 {
     public static bool m_isEnteredHome;
 
-    protected override void Init()
-    {
-        m_isEnteredHome = true;
-    }
-
     protected override void OnLoadingRemoved()
     {
         m_isEnteredHome = true;
