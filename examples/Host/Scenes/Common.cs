@@ -91,12 +91,22 @@ namespace Host
             TouchButton("cameraBtn", canvas, 300, 430, 120, 120, ui, "OnClickCameraButton");
         }
 
-        // A common button: Image + Button wired to `method` + UITouchScale (click sound, squash).
-        public static Button TouchButton(string name, Transform parent, float x, float y, float w, float h, Object target, string method)
+        // A common button: Image + Button wired to `method` (with arg) + UITouchScale (click sound, squash).
+        public static Button TouchButton(string name, Transform parent, float x, float y, float w, float h, Object target, string method, object arg = null)
         {
-            Button b = Kit.Button(name, parent, x, y, w, h, target, method);
+            Button b = Kit.Button(name, parent, x, y, w, h, target, method, arg);
             b.gameObject.AddComponent<UITouchScale>();
             return b;
+        }
+
+        // An item button: Image + UITouchScale + ToolIconButton whose click calls target.method with the item itself.
+        public static ToolIconButton Item(string name, Transform parent, float y, Object target, string method)
+        {
+            Image img = Kit.Image(name, parent, 0, y, 120, 120);
+            img.gameObject.AddComponent<UITouchScale>();
+            ToolIconButton item = img.gameObject.AddComponent<ToolIconButton>();
+            Kit.Wire(item.onClickEvent, target, method, img.gameObject);
+            return item;
         }
 
         // Prefabs -------------------------------------------------------------------------------------------------

@@ -248,12 +248,7 @@ namespace Host
         {
             RectTransform bar = Kit.Rect(name, ui.transform, 2000, 2000, 150, 780);
             for (int i = 1; i <= 6; i++)
-            {
-                Image img = Kit.Image(prefix + i, bar, 0, 325 - 130 * (i - 1), 120, 120);
-                img.gameObject.AddComponent<UITouchScale>();
-                ToolIconButton item = img.gameObject.AddComponent<ToolIconButton>();
-                Kit.Wire(item.onClickEvent, view, method, img.gameObject);
-            }
+                Common.Item(prefix + i, bar, 325 - 130 * (i - 1), view, method);
             bar.gameObject.SetActive(false);
             return bar;
         }

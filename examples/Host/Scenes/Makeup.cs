@@ -129,9 +129,7 @@ namespace Host
         // A button with UITouchScale wired to target.method (with arg).
         internal static RectTransform Touch(string name, Transform parent, Object target, string method, object arg = null)
         {
-            Button b = Kit.Button(name, parent, 0, 0, 100, 90, target, method, arg);
-            b.gameObject.AddComponent<UITouchScale>();
-            return b.image.rectTransform;
+            return Common.TouchButton(name, parent, 0, 0, 100, 90, target, method, arg).image.rectTransform;
         }
 
         // Anchored at the top left (side 0) or top right (side 1).
@@ -214,10 +212,7 @@ namespace Host
             Arrow("downBtn", bar, -405, scroll, ScrollButtonController.Direction.DownBtn);
             for (int i = 1; i <= 6; i++)
             {
-                Image img = Kit.Image(prefix + i, scroll.content, 0, 325 - 130 * (i - 1), 120, 120);
-                img.gameObject.AddComponent<UITouchScale>();
-                ToolIconButton item = img.gameObject.AddComponent<ToolIconButton>();
-                Kit.Wire(item.onClickEvent, target, method, img.gameObject);
+                ToolIconButton item = Common.Item(prefix + i, scroll.content, 325 - 130 * (i - 1), target, method);
                 item.iapUnlockSprite = Kit.Blank(60, 60);
                 item.iapUnlockSprite.name = "lock_iap";
                 item.adUnlockSprite = Kit.Blank(60, 60);
