@@ -390,10 +390,13 @@ namespace Host
                 value = b;
             else if (t.IsEnum && Enum.TryParse(t, s, out object e))
                 value = e;
-            else if (t == typeof(GameObject))
-                value = Kit.Find(s);
-            else if (typeof(Component).IsAssignableFrom(t) && Kit.Find(s) != null)
-                value = Kit.Find(s).GetComponent(t);
+            else if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+            {
+                // only objects active in the hierarchy, as taps take them
+                GameObject go = Kit.Find(s);
+                if (go != null && go.activeInHierarchy)
+                    value = t == typeof(GameObject) ? go : go.GetComponent(t);
+            }
             return value != null;
         }
     }

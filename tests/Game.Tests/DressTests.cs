@@ -33,7 +33,9 @@ public class DressTests
             Play.Tap(UI + "firstBar/" + kind + "Btn", 0.5f);
             Play.Tap(bar + kind + "Icons/content/" + kind + "_2", 0.5f);
         }
+        Play.Tap(UI + "firstBar/jacketBtn", 0.5f);
         Engine.Run(1);
+        Assert.All(Enumerable.Range(1, 4), v => Assert.Equal(1, Play.Heard("sound dressup/" + v)));
         Assert.Equal("dressup/jacket0/jacket0_2.png", Slot("jacket0"));
         Assert.Equal("dressup/bottoms/bottoms2.png", Slot("bottoms"));
         Assert.Equal("transparentSprite", Slot("bottoms_dress"));

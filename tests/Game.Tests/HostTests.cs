@@ -86,7 +86,9 @@ public class HostTests
         Assert.Equal(0.5f, Kit.Find(pop + "/mask").GetComponent<Image>().color.a, 2);
         Assert.True(Play.Active(pop + "/container/text1") && Play.Active(pop + "/container/btnWhy"));
         Assert.False(Play.Active(pop + "/container/text2") || Play.Active(pop + "/container/btnNotNow"));
+        int clicks = Play.Heard("sound UI/button_common");
         Play.Tap(pop + "/container/btnWhy");
+        Assert.Equal(clicks + 1, Play.Heard("sound UI/button_common"));
         Assert.True(Play.Active(pop + "/container/text2") && Play.Active(pop + "/container/btnNotNow"));
         Assert.False(Play.Active(pop + "/container/text1"));
         Play.Tap(pop + "/container/btnNotNow");

@@ -8,7 +8,7 @@ using Xunit;
 
 public class StoryMapTests
 {
-    const string Levels = "Canvas/viewController/container/btnContainer/Level";
+    const string Levels = "viewController/container/btnContainer/Level";
 
     // Time of the first log line ending with text (-1 when none).
     static float At(string text)
@@ -50,7 +50,10 @@ public class StoryMapTests
         Assert.Equal(1, Play.Heard("sound UI/button_press"));
         Assert.Equal(1, Play.Heard("sound Map/1"));
         Engine.Run(1);
-        Assert.Equal(1.5f, Kit.Find("Canvas/viewController/container").transform.localScale.x, 2);
+        Transform container = Kit.Find("viewController/container").transform;
+        Assert.Equal(1.5f, container.localScale.x, 2);
+        Assert.Equal(1.92f, container.localPosition.x, 2);
+        Assert.Equal(0f, container.localPosition.y, 2);
         Engine.Run(3);
         Assert.Equal("Level1", SceneManager.GetActiveScene().name);
         Assert.Equal(2, PlayerPrefs.GetInt("UnlockMapLevel"));
@@ -142,9 +145,9 @@ public class StoryMapTests
             Play.Begin("MapPage", 1, () => PlayerPrefs.SetInt("UnlockMapLevel", unlock));
             for (int i = 1; i <= 5; i++)
                 Assert.Equal(i <= unlock, Kit.Find(Levels + i).activeSelf);
-            Assert.Equal(unlock < 6, Kit.Find("Canvas/viewController/container/darkLayer").activeSelf);
+            Assert.Equal(unlock < 6, Kit.Find("viewController/container/darkLayer").activeSelf);
             if (unlock <= 5)
-                Assert.Equal(Kit.Find(Levels + unlock).transform.position, Kit.Find("Canvas/viewController/handTap").transform.position);
+                Assert.Equal(Kit.Find(Levels + unlock).transform.position, Kit.Find("viewController/handLayer/handTap").transform.position);
         }
 
         foreach ((int count, bool rated, bool shown) in new[] { (3, false, false), (4, false, true), (8, false, true), (4, true, false), (8, true, false) })

@@ -66,29 +66,39 @@ namespace Host
             MapPageManager manager = Kit.Go("MapPageManager", null).AddComponent<MapPageManager>();
             CommUIButtonController ui = Kit.Go("CommUIButtonController", null).AddComponent<CommUIButtonController>();
 
-            RectTransform viewRt = Kit.Rect("viewController", canvas, 0, 0, 768, 1024);
-            MapPageViewController view = viewRt.gameObject.AddComponent<MapPageViewController>();
-            view.container = Kit.Rect("container", viewRt, 0, 0, 768, 1024);
-            Kit.Image("map", view.container, 0, 0, 768, 1024);
-            view.btnContainer = Kit.Rect("btnContainer", view.container, 0, 0, 768, 1024);
+            // The map is a world object, 7.68 x 10.24 as the zoom's numbers take it; its buttons sit on a UI layer.
+            Transform viewT = Kit.Go("viewController", null).transform;
+            MapPageViewController view = viewT.gameObject.AddComponent<MapPageViewController>();
+            view.container = Kit.Go("container", viewT).transform;
+            Kit.Sprite("map", view.container).sprite = Kit.Blank(768, 1024);
+            view.btnContainer = UiLayer("btnContainer", view.container);
             float[] xs = { -200, -200, 200, 200, -200 };
-            float[] ys = { 0, 250, 0, 250, -250 };
+            float[] ys = { 0, -250, 0, -250, 250 };
             for (int i = 0; i < 5; i++)
             {
                 Button level = Kit.Button("Level" + (i + 1), view.btnContainer, xs[i], ys[i], 150, 150, null, null);
                 Kit.Wire(level.onClick, view, "ChangeScene", level.gameObject);
             }
-            view.darkLayer = Kit.Image("darkLayer", view.container, 0, 0, 768, 1024).transform;
-            view.darkLayer.GetComponent<Image>().raycastTarget = false;
-            view.handTap = Kit.Image("handTap", viewRt, 0, 0, 80, 80).rectTransform;
+            SpriteRenderer dark = Kit.Sprite("darkLayer", view.container);
+            dark.sprite = Kit.Blank(768, 1024);
+            view.darkLayer = dark.transform;
+            view.handTap = Kit.Image("handTap", UiLayer("handLayer", viewT), 0, 0, 80, 80).rectTransform;
             view.handTap.GetComponent<Image>().raycastTarget = false;
             view.handTap.gameObject.SetActive(false);
-            view.functionSprkle = Kit.Go("functionSprkle", viewRt).AddComponent<Particle2DSystem>();
+            view.functionSprkle = Kit.Go("functionSprkle", viewT).AddComponent<Particle2DSystem>();
             manager.viewController = view;
             manager.uiController = Kit.Rect("uiController", canvas, 0, 0, 768, 1024).gameObject.AddComponent<MapUIController>();
 
             TouchButton("homeBtn", canvas, -300, 430, 120, 120, ui, "OnClickHomeButton");
             TouchButton("cameraBtn", canvas, 300, 430, 120, 120, ui, "OnClickCameraButton");
+        }
+
+        // A screen-sized UI rect in world units (scale 0.01, as the Canvas is) under a world object.
+        static RectTransform UiLayer(string name, Transform parent)
+        {
+            RectTransform rt = Kit.Rect(name, parent, 0, 0, 768, 1024);
+            rt.localScale = Vector3.one * 0.01f;
+            return rt;
         }
 
         // A common button: Image + Button wired to `method` (with arg) + UITouchScale (click sound, squash).

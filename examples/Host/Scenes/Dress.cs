@@ -1,5 +1,5 @@
 // Host: Level4, the dress-up page (DressPageManager: the model in DressViewController's container, DressUIController
-// with the five category buttons, their item bars and bench marks).
+// with the five category buttons, their item bars and bench marks; the first four play the tool voices).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -58,6 +58,8 @@ namespace Host
                 uiCtrl.iconBars[i] = Makeup.Bar(kind + "Icons", ui, kind + "_", page.modelController, method, video, iap);
                 Button btn = Kit.Button(kind + "Btn", first, 0, 300 - 150 * i, 120, 120, uiCtrl, "ShowSecondBar", uiCtrl.iconBars[i]);
                 btn.gameObject.AddComponent<UITouchScale>();
+                if (i < 4)
+                    Kit.Wire(btn.onClick, uiCtrl, "PlayToolVoice", i + 1);
                 uiCtrl.benchOkArray[i] = Kit.Image("benchOk" + (i + 1), btn.transform, 40, -40, 50, 50).rectTransform;
                 uiCtrl.benchOkArray[i].localScale = Vector3.zero;
             }

@@ -134,16 +134,14 @@ namespace UnityEngine
             return null;
         }
 
-        // Every enabled component of go implementing T gets the event, as Unity's Execute does.
+        // Every enabled component of go implementing T gets the event, as Unity's Execute does: the receivers are
+        // collected first, so one that hides the object does not stop the others.
         static void Send<T>(GameObject go, Action<T> call) where T : class
         {
             if (go == null)
                 return;
-            foreach (Component c in go.GetComponents<Component>())
-            {
-                if (c is T && Takes(c))
-                    call(c as T);
-            }
+            foreach (Component c in Array.FindAll(go.GetComponents<Component>(), c => c is T && Takes(c)))
+                call(c as T);
         }
     }
 }
