@@ -1,4 +1,4 @@
-// Host: loads a scene, then runs the commands read from standard input (DESIGN "The host").
+// Host: loads a scene, then runs the commands read from standard input (the README lists them).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
-// Stand-in for the publisher SDK's analytics module manager (outside SDK, not rebuilt): records and logs each module entered.
-using System.Collections.Generic;
+// Stand-in for the publisher SDK's analytics module manager (outside SDK, not rebuilt): logs each module entered.
 using UnityEngine;
 
 namespace Alrolia
@@ -7,11 +6,9 @@ namespace Alrolia
     public class ModuleManager
     {
         public static readonly ModuleManager Instance = new ModuleManager();
-        public readonly List<string> entered = new List<string>();
 
         public void EnterModule(string name, bool isNewwave = true)
         {
-            entered.Add(name);
             Debug.Log("module " + name);
         }
     }

@@ -6,7 +6,6 @@ public class PaintCompleteChecker : MonoBehaviour
 {
     public Vector2 size = new Vector2(2, 2);
     public int grid = 10;
-    public float brushRadius;
     [NonSerialized] private bool[] m_cells;
     [NonSerialized] private int m_marked;
 
@@ -18,7 +17,7 @@ public class PaintCompleteChecker : MonoBehaviour
         if (m_cells == null) m_cells = new bool[grid * grid];
         Vector3 local = transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(screenPos));
         float cw = size.x / grid, ch = size.y / grid;
-        float r = Mathf.Max(brushRadius, Mathf.Max(cw, ch));
+        float r = Mathf.Max(cw, ch);
         for (int i = 0; i < grid; i++)
         {
             for (int j = 0; j < grid; j++)

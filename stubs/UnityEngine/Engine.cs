@@ -92,7 +92,8 @@ namespace UnityEngine
             foreach (var c in go.m_components) c.m_destroyed = true;
         }
 
-        // One frame: the order of CONTRACT.md "Frame order".
+        // One frame: time, Start of new components, pointer input, Update, coroutines, Invokes, LateUpdate,
+        // end-of-frame coroutines, due destroys, then scene loads.
         public static void Step()
         {
             Time.s_time += Delta;

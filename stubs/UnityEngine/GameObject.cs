@@ -13,13 +13,12 @@ namespace UnityEngine
         Transform m_transform;
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             m_asset = Engine.s_assetBuild > 0;
             m_transform = (Transform)AddRaw(typeof(Transform));
             if (!m_asset) Engine.s_roots.Add(this);
-            foreach (var t in components) AddComponent(t);
         }
 
         public Transform transform => m_transform;

@@ -11,7 +11,6 @@ namespace UnityEngine
         public static Vector2 zero => new Vector2(0, 0);
         public static Vector2 one => new Vector2(1, 1);
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
-        public float sqrMagnitude => x * x + y * y;
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
         public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
@@ -20,12 +19,8 @@ namespace UnityEngine
         public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-        public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 1e-10f;
-        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public override bool Equals(object o) => o is Vector2 && this == (Vector2)o;
-        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
         public override string ToString() { return Fmt.F("({0:0.00}, {1:0.00})", x, y); }
     }
 
@@ -59,11 +54,7 @@ namespace UnityEngine
         public Quaternion(float x, float y, float z, float w) { m_euler = new Vector3(0, 0, 2 * (float)Math.Atan2(z, w) * Mathf.Rad2Deg); }
         public Vector3 eulerAngles { get { return Mathf.Wrap(m_euler); } set { m_euler = value; } }
         public static Quaternion Euler(Vector3 e) { Quaternion q = new Quaternion(); q.m_euler = e; return q; }
-        public static bool operator ==(Quaternion a, Quaternion b) => Mathf.Wrap(a.m_euler) == Mathf.Wrap(b.m_euler);
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
         internal Vector3 raw => m_euler;
-        public override bool Equals(object o) => o is Quaternion && this == (Quaternion)o;
-        public override int GetHashCode() => m_euler.GetHashCode();
     }
 
     [Serializable]
@@ -74,11 +65,7 @@ namespace UnityEngine
         public static Color white => new Color(1, 1, 1, 1);
         public static Color black => new Color(0, 0, 0, 1);
         public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1);
-        public static bool operator ==(Color x, Color y) => Math.Abs(x.r - y.r) + Math.Abs(x.g - y.g) + Math.Abs(x.b - y.b) + Math.Abs(x.a - y.a) < 1e-5f;
-        public static bool operator !=(Color x, Color y) => !(x == y);
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-        public override bool Equals(object o) => o is Color && this == (Color)o;
-        public override int GetHashCode() => r.GetHashCode() ^ g.GetHashCode() << 2 ^ b.GetHashCode() >> 2 ^ a.GetHashCode() << 4;
     }
 
     [Serializable]

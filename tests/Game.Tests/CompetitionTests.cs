@@ -1,4 +1,4 @@
-// Level5, the roller-skating competition: a run behind the level lock, the ranking rule and the grid rule (issue 10).
+// Level5, the roller-skating competition: a run behind the level lock, the ranking rule and the grid rule.
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -98,7 +98,7 @@ public class CompetitionTests
         }
     }
 
-    // At most three cells at once, however often a new one is asked for.
+    // The grid fills to three cells and holds no more, however often a new one is asked for.
     [Fact]
     public void GridHoldsAtMostThreeCells()
     {
@@ -106,7 +106,10 @@ public class CompetitionTests
         Engine.Run(4);
         for (int i = 0; i < 6; i++)
             Kit.Find("viewController").SendMessage("NewAnimationButton");
-        Assert.True(Grid.childCount <= 3);
+        Assert.Equal(3, Grid.childCount);
+        for (int i = 0; i < 6; i++)
+            Kit.Find("viewController").SendMessage("NewAnimationButton");
+        Assert.Equal(3, Grid.childCount);
         Engine.Run(20);
         Assert.True(Grid.childCount <= 3);
     }

@@ -1,4 +1,4 @@
-// Level4, dress-up: a run behind the level lock, and the rule for its OK button (issue 9).
+// Level4, dress-up: a run behind the level lock, and the rule for its OK button.
 using System;
 using System.Linq;
 using DragonBones;

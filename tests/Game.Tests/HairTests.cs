@@ -1,4 +1,4 @@
-// Level2, the hair salon: the six pages run behind the level lock, and the rules they rest on (issue 7).
+// Level2, the hair salon: the six pages run behind the level lock, and the rules they rest on.
 using System.Linq;
 using Host;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Level locks, item locks and the store stay in force (ads not rewarded, purchases unpaid), and UnlockManager's rules (issue 5).
+// Level locks, item locks and the store stay in force (ads not rewarded, purchases unpaid), and UnlockManager's rules.
 using System;
 using System.Linq;
 using Host;

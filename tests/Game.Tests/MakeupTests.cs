@@ -1,4 +1,4 @@
-// Level3, make-up: a run behind the level lock, and the rules it rests on (issue 8).
+// Level3, make-up: a run behind the level lock, and the rules it rests on.
 using System.IO;
 using Host;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Level1, roller-skating practice: dressing, the practice round, the map button, and the result rule (issue 6).
+// Level1, roller-skating practice: dressing, the practice round, the map button, and the result rule.
 using System.Linq;
 using DragonBones;
 using Host;

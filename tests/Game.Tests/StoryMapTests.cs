@@ -1,4 +1,4 @@
-// Story intro, level map and the map's pop-ups (issue 4), run through the host's scenes.
+// Story intro, level map and the map's pop-ups, run through the host's scenes.
 using System.Linq;
 using Host;
 using UnityEngine;

@@ -1,5 +1,5 @@
 // Host: the story scene (three narrated pages, skip; the talk box and progress bar that no page calls) and the
-// StoryBoardPopup, PresentPopup and CheckListPopup prefabs (issue 4).
+// StoryBoardPopup, PresentPopup and CheckListPopup prefabs.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI's Graphic, MaskableGraphic, Image, RawImage and Text (engine UI, not rebuilt): state only, draws nothing.
+// Stand-in for UnityEngine.UI's Graphic, Image, RawImage and Text (engine UI, not rebuilt): state only, draws nothing.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -24,11 +24,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public enum Type { Filled }
 
@@ -53,7 +49,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         [SerializeField] Texture m_Texture;
         [SerializeField] Rect m_UVRect = new Rect(0, 0, 1, 1);
@@ -73,7 +69,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] string m_Text = "";
 

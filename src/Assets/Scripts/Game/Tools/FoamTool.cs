@@ -12,7 +12,6 @@ public class FoamTool : BaseTool
     public Transform foamContainer;
     public Collider2D area;
     public int foamCount = 12;
-    public GameObject foamTemplate;
     public UnityEvent<FoamTool> onComplete = new UnityEvent<FoamTool>();
 
     int m_made;
@@ -37,17 +36,9 @@ public class FoamTool : BaseTool
         if (!area.OverlapPoint(point)) { return; }
         if (m_frames++ % 4 != 0) { return; }
 
-        GameObject foam;
-        if (foamTemplate) { foam = Instantiate(foamTemplate, foamContainer); }
-        else
-        {
-            foam = new GameObject("foam");
-            foam.AddComponent<Image>().rectTransform.sizeDelta = new Vector2(40, 40);
-            foam.transform.SetParent(foamContainer, false);
-        }
-        foam.name = "foam";
-        foam.SetActive(true);
-        foam.transform.localScale = Vector3.one;
+        GameObject foam = new GameObject("foam");
+        foam.AddComponent<Image>().rectTransform.sizeDelta = new Vector2(40, 40);
+        foam.transform.SetParent(foamContainer, false);
         foam.transform.position = new Vector3(point.x, point.y, foamContainer.position.z);
 
         m_made++;

@@ -17,8 +17,6 @@ public class SpriteCollisionTriggerTool : MonoBehaviour
     void Start()
     {
         m_drag = GetComponent<SpriteDrag>();
-        SpriteRenderer sr = GetComponent<SpriteRenderer>();
-        if (sr) { defaultSprite = sr.sprite; }
     }
 
     void Update()
