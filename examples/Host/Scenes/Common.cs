@@ -72,6 +72,7 @@ namespace Host
             view.container = Kit.Go("container", viewT).transform;
             Kit.Sprite("map", view.container).sprite = Kit.Blank(768, 1024);
             view.btnContainer = UiLayer("btnContainer", view.container);
+            // where ZoomIn brings each level: left middle, lower left, right middle, lower right, upper left
             float[] xs = { -200, -200, 200, 200, -200 };
             float[] ys = { 0, -250, 0, -250, 250 };
             for (int i = 0; i < 5; i++)
