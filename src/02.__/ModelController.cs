@@ -409,7 +409,7 @@ public class ModelController : BaseView
                 temp.name = "makeup";
                 temp.localScale = Vector3.one;
                 temp.localPosition = new Vector3(-0.296f, -2.105f);
-                temp.localRotation = new Quaternion(0, 0, 0, 0);
+                temp.localRotation = Quaternion.identity;
 
                 //刷新选过的化妆品深度
                 RenderTexturePainter[] array = temp.GetComponentsInChildren<RenderTexturePainter>(true);

@@ -356,6 +356,15 @@ public class BasePopUp : MonoBehaviour
 
     protected virtual void OnDestroy()
     {
+        foreach (var asset in preLoadTextures)//Resources的资源是工程共用的,不销毁
+        {
+            if (asset.folder == BasePageManager.AssetPath.Resources)
+            {
+                loadedTexture2D.Remove(asset.path);
+                loadedSprite.Remove(asset.path);
+                foreach (var key in new List<string>(loadedSprite.Keys)) { if (key.StartsWith(asset.path + "/")) { loadedSprite.Remove(key); } }
+            }
+        }
         foreach (var sprite in loadedSprite.Values)
         {
             if (sprite != null && sprite.textureRect.width == sprite.texture.width && sprite.textureRect.height == sprite.texture.height)//这些存储的Sprite都是完整图集的

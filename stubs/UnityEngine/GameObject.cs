@@ -191,10 +191,22 @@ namespace UnityEngine
         {
             foreach (var co in Engine.s_routines) if (co.m_owner == this && co.m_root == routine) co.m_done = true;
         }
+        // By name: the method is found as Invoke finds it; only routines started by name stop by name.
+        public Coroutine StartCoroutine(string methodName)
+        {
+            Coroutine co = StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName, 0).Invoke(this, null));
+            if (co != null) co.m_name = methodName;
+            return co;
+        }
+        public void StopCoroutine(string methodName)
+        {
+            foreach (var co in Engine.s_routines) if (co.m_owner == this && co.m_name == methodName) co.m_done = true;
+        }
         public void StopAllCoroutines() { foreach (var co in Engine.s_routines) if (co.m_owner == this) co.m_done = true; }
 
         public void Invoke(string methodName, float time) { Engine.s_invokes.Add(new Engine.Pending { owner = this, method = methodName, due = Time.s_time + time, rate = -1 }); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.s_invokes.Add(new Engine.Pending { owner = this, method = methodName, due = Time.s_time + time, rate = repeatRate }); }
         public void CancelInvoke(string methodName) { Engine.s_invokes.RemoveAll(p => p.owner == this && p.method == methodName); }
+        public bool IsInvoking(string methodName) { return Engine.s_invokes.Exists(p => p.owner == this && p.method == methodName); }
     }
 }

@@ -54,6 +54,7 @@ namespace UnityEngine
         public Quaternion(float x, float y, float z, float w) { m_euler = new Vector3(0, 0, 2 * (float)Math.Atan2(z, w) * Mathf.Rad2Deg); }
         public Vector3 eulerAngles { get { return Mathf.Wrap(m_euler); } set { m_euler = value; } }
         public static Quaternion Euler(Vector3 e) { Quaternion q = new Quaternion(); q.m_euler = e; return q; }
+        public static Quaternion identity => new Quaternion();
         internal Vector3 raw => m_euler;
     }
 

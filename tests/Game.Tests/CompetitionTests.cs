@@ -1,4 +1,4 @@
-// Level5, the roller-skating competition: a run behind the level lock, the ranking rule and the grid rule.
+// Level5, the roller-skating competition: a run behind the level lock, its pause, the ranking rule and the grid rule.
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -80,6 +80,25 @@ public class CompetitionTests
         Play.Tap(rank.transform.Find("container/closeBtn").gameObject);
         Engine.Run(5);
         Assert.Contains(Engine.Lines, l => l.EndsWith("scene MapPage"));
+    }
+
+    // Paused on the map button while a skating animation plays and past its end: NO sets the model skating again.
+    [Fact]
+    public void MapButtonPausesAndNoResumesTheSkating()
+    {
+        Begin();
+        ModelController model = Kit.Find("viewController/modelController").GetComponent<ModelController>();
+        Assert.NotEqual("0_hu_xi", model.unityArmature.animation.lastAnimationName);
+        Play.Tap("Canvas/uiController/mapBtn", 4);
+        Assert.Equal("0_hu_xi", model.unityArmature.animation.lastAnimationName);
+        Play.Tap("Canvas/ConfirmPopUp(Clone)/container/NO");
+        bool skating = false;
+        for (float t = 0; t < 5; t += Time.deltaTime)
+        {
+            Engine.Step();
+            skating |= model.unityArmature.animation.lastAnimationName != "0_hu_xi";
+        }
+        Assert.True(skating);
     }
 
     // The score ratio sets the player's line: up to 0.6 last, up to 0.9 third (3 fireworks), above first (5).

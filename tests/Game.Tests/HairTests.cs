@@ -135,5 +135,13 @@ public class HairTests
         Assert.Equal(3, ModelController.recordId["haircolor"]);
         Engine.Run(3);
         Assert.Equal("HairPage/hair5_q/hair5_q3.png", Kit.Find("viewController/hairStyleContainer/hair5/q").GetComponent<SpriteRenderer>().sprite.name);
+
+        // a new style starts in colour 1; the same colour chosen again colours it
+        view.OnSelectHairStyle(Kit.Find("Canvas/uiController/hairStyleIcons/hair_2"));
+        Engine.Run(3);
+        Assert.Equal("HairPage/hair2/hair2_1.png", Kit.Find("viewController/hairStyleContainer/hair2").GetComponent<SpriteRenderer>().sprite.name);
+        view.OnSelectHairColor(Kit.Find("Canvas/uiController/hairColorIcons/color_3"));
+        Engine.Run(3);
+        Assert.Equal("HairPage/hair2/hair2_3.png", Kit.Find("viewController/hairStyleContainer/hair2").GetComponent<SpriteRenderer>().sprite.name);
     }
 }

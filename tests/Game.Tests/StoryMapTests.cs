@@ -58,6 +58,13 @@ public class StoryMapTests
         Assert.Equal("Level1", SceneManager.GetActiveScene().name);
         Assert.Equal(2, PlayerPrefs.GetInt("UnlockMapLevel"));
         Assert.Equal(1, PlayerPrefs.GetInt("lv_complete_count"));
+
+        // the reset saves level 1 as the current level too
+        UnlockManager.currentLv = 3;
+        UnlockManager.instance.ResetMapLevel();
+        UnlockManager.instance.Init();
+        Assert.Equal(1, UnlockManager.currentLv);
+        Assert.Equal(1, UnlockManager.instance.GetUnlockMapLevel());
     }
 
     [Fact]

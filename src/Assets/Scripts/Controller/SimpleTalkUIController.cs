@@ -204,6 +204,7 @@ public class SimpleTalkUIController : MonoBehaviour {
 
 		if(txt)
         {
+            txt.DOKill();
             txt.GetComponent<Text>().text = "";
 
 			float time = dialogTxt.Length / 25f;

@@ -87,6 +87,15 @@ public class CompetitionViewController : BaseView {
         {
             NewAnimationButton();
         }
+        if (!IsInvoking("NewAnimationButton"))
+        {
+            InvokeRepeating("NewAnimationButton", 3, 3);
+        }
+        //暂停时动画已结束,模型停在呼吸动画,重新安排下一个动画
+        if (modelController.unityArmature.animation.lastAnimationName == "0_hu_xi" && !IsInvoking("ModelPlayAnimation"))
+        {
+            Invoke("ModelPlayAnimation", 2.0f);
+        }
     }
     void _animationEventHandler(string type, EventObject eventObject)
     {

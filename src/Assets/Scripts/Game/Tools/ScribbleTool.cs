@@ -35,6 +35,7 @@ public class ScribbleTool : BaseTool
 
     [Header("Use Finger Move")]
     private bool _isFingerMoved;
+    private bool _isMousePressed;
     public Image _finger;
     public bool _isHideFingerInMove;
     private Vector3 _cacheFingerPos;
@@ -228,8 +229,8 @@ public class ScribbleTool : BaseTool
 
         if (!keepStatus && _scribbleType != ScribbleType.Erase)
         {
-            StopCoroutine(FadeOutPaintCanvas());
-            StartCoroutine(FadeOutPaintCanvas());
+            StopCoroutine("FadeOutPaintCanvas");
+            StartCoroutine("FadeOutPaintCanvas");
         }
 
         DisableCurrentScribbleTool();
@@ -303,7 +304,7 @@ public class ScribbleTool : BaseTool
 
     public void SetBackupTexture(Texture2D texture)
     {
-        if (!_lastTexture)
+        if (!texture)
         {
             return;
         }
@@ -522,6 +523,7 @@ public class ScribbleTool : BaseTool
             {
                 _mousePressPos = Input.mousePosition;
             }
+            _isMousePressed = true;
             MouseButtonDownAction();
             onToolStart.Invoke();
             if(startDragSound)
@@ -581,7 +583,7 @@ public class ScribbleTool : BaseTool
             MouseButtonMovingAction();
         }
 
-        if (Input.GetMouseButtonUp(0) && _isFingerMoved)
+        if (Input.GetMouseButtonUp(0) && (_isFingerMoved || _isMousePressed))
         {
             if (endDragSound)
             {
@@ -598,6 +600,7 @@ public class ScribbleTool : BaseTool
             }
 
             _isFingerMoved = false;
+            _isMousePressed = false;
             foreach (RenderTexturePainter painter in _arrayPainter)
             {
                 painter.EndDraw();

@@ -418,6 +418,7 @@ public class HairViewController : BaseView
         if (idx > 0)
         {
             hairColorIdx = 1;
+            preHairColor = 1;
             hairStyle = hairStyleContainer.GetChild(idx - 1);
             posContainer = hairStyle.Find("pos");
             ModelController.recordId["hairstyle"] = idx;

@@ -64,10 +64,10 @@ public class UnlockManager
     /// <returns></returns>
     public void ResetMapLevel()
     {
+        currentLv = 1;
         PlayerPrefs.SetInt("UnlockMapLevel", 1);
         PlayerPrefs.SetInt("CurrentLv", currentLv);
         PlayerPrefs.Save();
-        currentLv = 1;
     }
 
     public static string full_version = "full_version";
