@@ -23,7 +23,7 @@ namespace Host
             // background and the skating game's UI
             RawImage bg = Kit.Rect("bgImag", canvas.transform, 0, 0, 768, 1024).gameObject.AddComponent<RawImage>();
             RectTransform ui = Kit.Rect("uiController", canvas.transform, 0, 0, 768, 1024);
-            SkationgUIcontroller uiCtrl = ui.gameObject.AddComponent<SkationgUIcontroller>();
+            SkatingUIController uiCtrl = ui.gameObject.AddComponent<SkatingUIController>();
             RectTransform container = Kit.Rect("m_animationButtonsContainer", ui, 0, 0, 768, 1024);
             uiCtrl.mapBtn = Common.TouchButton("mapBtn", ui, 60, 60, 90, 90, uiCtrl, "ChangeToMapScene").GetComponent<RectTransform>();
             Button ok = Common.TouchButton("okBtn", ui, 0, -420, 200, 90, page, "ChangeToPracticePage");

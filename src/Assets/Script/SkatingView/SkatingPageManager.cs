@@ -7,7 +7,7 @@ public class SkatingPageManager : GamePageManager {
     public static SkatingPageManager Instance;
     public SkatingViewController viewController;
     public DressView dressView;
-    public SkationgUIcontroller uiController;
+    public SkatingUIController uiController;
     public Image blackLayer;
     void Awake() {
         Instance = this;

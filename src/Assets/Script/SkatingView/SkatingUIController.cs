@@ -3,7 +3,7 @@ using System.Collections;
 using DG.Tweening;
 using UnityEngine.UI;
 
-public class SkationgUIcontroller : MonoBehaviour
+public class SkatingUIController : MonoBehaviour
 {
 	public RectTransform mapBtn;
 	public RectTransform okBtn;
