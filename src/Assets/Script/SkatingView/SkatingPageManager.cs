@@ -17,8 +17,7 @@ public class SkatingPageManager : GamePageManager {
     }
 
     protected override void OnLoadingRemoved() {
-        var preyPath = "tabtale_minigame_rollerskatingpractise";
-        Alrolia.ModuleManager.Instance.EnterModule(preyPath);
+        Alrolia.ModuleManager.Instance.EnterModule("tabtale_minigame_rollerskatingpractise");
         AudioManager.Instance.PlaySoundEffect("practice/0");
         uiController.StartCoroutine(uiController.ShowUI());
     }

@@ -19,8 +19,7 @@ public class CompetitionPageManager : GamePageManager
 
     protected override void OnLoadingRemoved()
     {
-        string malawModuleMarker = "tabtale_minigame_rollerskating";
-        ModuleManager.Instance.EnterModule(malawModuleMarker,false);
+        ModuleManager.Instance.EnterModule("tabtale_minigame_rollerskating", false);
         ShowSceneLock("Level5", () =>
             {
                 AudioManager.Instance.PlaySoundEffect("competition/0");
