@@ -66,7 +66,7 @@ public class BasePopUp : MonoBehaviour
     {
         if (icons)
         {
-            foreach (var icon in ((Transform)icons).GetComponentsInChildren<ToolIconButton>(true))
+            foreach (var icon in icons.GetComponentsInChildren<ToolIconButton>(true))
             {
                 icon.Unlock(false);
             }
@@ -77,7 +77,7 @@ public class BasePopUp : MonoBehaviour
     {
         if (icons)
         {
-            foreach (var icon in ((Transform)icons).GetComponentsInChildren<UITouchScale>(true))
+            foreach (var icon in icons.GetComponentsInChildren<UITouchScale>(true))
             {
                 icon.clickSound = null;
                 icon.onTouchClick.AddListener(() =>

@@ -75,9 +75,7 @@ public class CheckListPopup : BasePopUp
         int count = 0;
         float showStepTime = 0.25f;
         float leftStepCallInterval = 0.1f;
-        int index;
-        index = 0;
-        if (lastStep > index)
+        if (lastStep > 0)
         {
             AudioManager.Instance.PlaySoundEffect("UI/checkmark", 1, leftStepCallInterval * count);
             steps[lastStep - 1].transform.DOScale(1, showStepTime).SetEase(Ease.OutBack).SetDelay(leftStepCallInterval * count).OnComplete(delegate

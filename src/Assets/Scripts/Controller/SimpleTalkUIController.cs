@@ -205,7 +205,7 @@ public class SimpleTalkUIController : MonoBehaviour {
 		if(txt)
         {
             txt.DOKill();
-            txt.GetComponent<Text>().text = "";
+            txt.text = "";
 
 			float time = dialogTxt.Length / 25f;
 			txt.DOText(dialogTxt, time).SetDelay(0.4f).OnComplete(() =>

@@ -93,8 +93,7 @@ public class StoryBoardPopup : BasePopUp
 
     public static StoryBoardPopup ShowStoyBoard()
     {
-        StoryBoardPopup pop = Show<StoryBoardPopup>("StoryBoardPopup");
-        return pop;
+        return Show<StoryBoardPopup>("StoryBoardPopup");
     }
 
     public override void Close()

@@ -119,7 +119,7 @@ public class CompetitionViewController : BaseView {
             Destroy(m_animationButtonsContainer.GetChild(i).gameObject);
         }
         AudioManager.Instance.PlaySoundEffect("competition/audience_cheer");
-        float ratio = (float)m_clickAnimationButtonCount / (float)m_allShowButtonCount;
+        float ratio = (float)m_clickAnimationButtonCount / m_allShowButtonCount;
         CompetitionPageManager.Instance.uiController.ShowRankPopup(ratio);
     }
 
