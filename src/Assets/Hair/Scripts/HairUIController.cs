@@ -208,7 +208,7 @@ public class HairUIController : MonoBehaviour
 
     public void PlayToolVoice(int voiceId)
     {
-        if(voiceId > 0 && voiceId <= 11 && !m_playedArray[voiceId - 1]) {
+        if(voiceId > 0 && voiceId <= m_playedArray.Length && !m_playedArray[voiceId - 1]) {
             m_playedArray[voiceId - 1] = true;
             AudioManager.Instance.PlaySoundEffect(string.Format("hair/{0}", voiceId), 1, 0);
         }

@@ -112,7 +112,7 @@ public class DressUIController : MonoBehaviour
 
     public void PlayToolVoice(int voiceId)
     {
-        if (voiceId > 0 && voiceId <= 4)
+        if (voiceId > 0 && voiceId <= m_playedArray.Length)
         {
             if (!m_playedArray[voiceId - 1])
             {
