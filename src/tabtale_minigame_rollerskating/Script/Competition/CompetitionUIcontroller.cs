@@ -74,8 +74,6 @@ public class CompetitionUIcontroller : MonoBehaviour
 
     }
 
-    static System.Action<bool> hh;
-
     public void ShowProgressBar()
     {
         AudioManager.Instance.PlaySoundEffect("UI/RopeSwing");
